@@ -1,0 +1,77 @@
+namespace TalvaRel.Data.Provider
+{
+    using System;
+    using System.Text;
+
+    using TalvaRel.Data.Database.Scripting;
+    using TalvaRel.Data.Database.Schema;
+    using TalvaRel.Data.Provider.SQLite;
+
+    /// <summary>
+    /// Builds CREATE TABLE scripts for the embedded engine; table names are written without a
+    /// schema prefix.
+    /// </summary>
+    public class SQLiteDatabaseScriptGenerator : ScriptGeneratorBase
+    {
+        private SQLiteDatabaseScriptVersions sqliteDatabaseScriptVersion;
+
+        public SQLiteDatabaseScriptGenerator(SQLiteDatabaseScriptVersions sqliteDatabaseScriptVersion = SQLiteDatabaseScriptVersions.SQLite3)
+            : base(new SQLiteDatabaseScriptExpressionBuilder(sqliteDatabaseScriptVersion))
+        {
+            this.sqliteDatabaseScriptVersion = sqliteDatabaseScriptVersion;
+        }
+        public override bool IsSchemaQualified => false;
+
+        public override string GetCreateTableScript(TableSchema table, bool checkExists)
+        {
+            StringBuilder sbCreateTableScript = new StringBuilder();
+
+            sbCreateTableScript.AppendFormat("CREATE TABLE [{0}] (\r\n", table.Name?.Replace("]", "]]"));
+
+            var primaryKeys = table.PrimaryKeys;
+            var identityColumn = table.IdentityColumn;
+
+            // With checkExists the body is indented one level deeper, matching a surrounding
+            // existence-check block.
+            int tabIndent = checkExists ? 2 : 1;
+
+            string columnExpression = null;
+            iDatabase.Table.Column column = null;
+
+            for (int i = 0; i < table.Columns.Count; i++)
+            {
+                column = table.Columns[i];
+                columnExpression = this.ExpressionBuilder.ToColumnExpression(column, (identityColumn != null && column.Equals(identityColumn)));
+                // The last column line carries the table-level primary key clause in place of the
+                // trailing comma.
+                sbCreateTableScript.AppendFormat("{2}{0}{1}\r\n", columnExpression, (i < table.Columns.Count - 1) ? "," : AddPrimaryKeysIfExists(primaryKeys), Tab(tabIndent));
+            }
+
+            tabIndent = checkExists ? 1 : 0;
+
+            sbCreateTableScript.AppendFormat("{0})", Tab(tabIndent));
+
+            return sbCreateTableScript.ToString();
+        }
+
+        private string AddPrimaryKeysIfExists(iDatabase.Table.PrimaryKeyCollection primaryKeys)
+        {
+            if (primaryKeys == null || primaryKeys.Count == 0)
+                return "";
+
+            // Starts with a comma because it follows the last column line directly.
+            StringBuilder sbPrimaryKeys = new StringBuilder(",\r\nPRIMARY KEY (");
+
+            for (int i = 0; i < primaryKeys.Count; i++)
+                sbPrimaryKeys.AppendFormat("{0}{1}", primaryKeys[i].ColumnNames, (i < primaryKeys.Count - 1) ? "," : "");
+
+            sbPrimaryKeys.Append(")\r\n");
+
+            return sbPrimaryKeys.ToString();
+        }
+
+        public override void Dispose()
+        {
+        }
+    }
+}
