@@ -97,7 +97,7 @@ namespace TalvaRel {
 		public static OperatingSystem OSVersion {
 			get {
 				if (operatingSystem == null)
-					operatingSystem = new OperatingSystem();
+					operatingSystem = System.Environment.OSVersion;
 
 				return operatingSystem;
 			}
@@ -246,6 +246,7 @@ namespace TalvaRel {
             System = 37,         // GetSystemDirectory()
             ProgramFiles = 38,         // C:\Program Files
             MyPictures = 39,         // "My Pictures" folder
+            ProgramFilesX86 = 42,         // C:\Program Files (x86)
             CommonProgramFiles = 43,         // C:\Program Files\Common
         }
 

@@ -1781,6 +1781,7 @@ namespace TalvaRel.IO
                 // Recorded events stay in the list for the caller to read. After Dispose the list
                 // is null, hence the check.
                 this.sourceFileSystemChanges.Add(e);
+                this.OnFileSystemChanged(new FileSystemChangedEventArgs(Locations.Source, e));
             }
 
             // Only directories are replicated on Created; files are handled by the Changed
@@ -1823,6 +1824,7 @@ namespace TalvaRel.IO
                 if (this.sourceFileSystemChanges != null)
                 {
                     this.sourceFileSystemChanges.Add(e);
+                    this.OnFileSystemChanged(new FileSystemChangedEventArgs(Locations.Source, e));
                 }
             }
             catch (ArgumentNullException exception)
@@ -1882,13 +1884,14 @@ namespace TalvaRel.IO
             if (this.sourceFileSystemChanges != null)
             {
                 this.sourceFileSystemChanges.Add(e);
+                this.OnFileSystemChanged(new FileSystemChangedEventArgs(Locations.Source, e));
             }
 
             if (this.autoUpdateChanges && (e.ChangeType == WatcherChangeTypes.Deleted))
             {
                 try
                 {
-                    if (File.Exists(e.FullPath))
+                    if (File.Exists(e.FullPath.Replace(this.sourceBasePath, this.targetBasePath)))
                     {
                         // The counterpart is deleted permanently, recursively for folders, unlike
                         // the Recycle Bin deletes of the full pass.
@@ -1923,7 +1926,6 @@ namespace TalvaRel.IO
             if (object.ReferenceEquals(e, this.lastSourceFolderFileSystemEventArgs)) return;
             if (string.IsNullOrEmpty(e.FullPath)) return;
             if (string.IsNullOrEmpty(e.OldFullPath)) return;
-            if (string.IsNullOrEmpty(e.FullPath) == string.IsNullOrEmpty(e.OldFullPath)) return;
             if ((this.lastSourceFolderFileSystemEventArgs != null) && (e.ChangeType == this.lastSourceFolderFileSystemEventArgs.ChangeType) && (e.FullPath == this.lastSourceFolderFileSystemEventArgs.FullPath)) return;
 
             this.lastSourceFolderFileSystemEventArgs = e;
@@ -1935,6 +1937,7 @@ namespace TalvaRel.IO
             if (this.sourceFileSystemRenames != null)
             {
                 this.sourceFileSystemRenames.Add(e);
+                this.OnFileSystemRenamed(new FileSystemRenamedEventArgs(Locations.Source, e));
             }
 
             if (this.autoUpdateChanges && (e.ChangeType == WatcherChangeTypes.Renamed))
@@ -1989,6 +1992,7 @@ namespace TalvaRel.IO
             if (this.targetFileSystemChanges != null)
             {
                 this.targetFileSystemChanges.Add(e);
+                this.OnFileSystemChanged(new FileSystemChangedEventArgs(Locations.Target, e));
             }
 
             // Mirror of the source handler: a folder created in the target tree is replicated into
@@ -2016,11 +2020,11 @@ namespace TalvaRel.IO
             try
             {
                 if (e == null) return;
-                if (object.ReferenceEquals(e, this.lastSourceFolderFileSystemEventArgs)) return;
+                if (object.ReferenceEquals(e, this.lastTargetFolderFileSystemEventArgs)) return;
                 if (string.IsNullOrEmpty(e.FullPath)) return;
-                if ((this.lastSourceFolderFileSystemEventArgs != null) && (e.ChangeType == this.lastSourceFolderFileSystemEventArgs.ChangeType) && (e.FullPath == this.lastSourceFolderFileSystemEventArgs.FullPath)) return;
+                if ((this.lastTargetFolderFileSystemEventArgs != null) && (e.ChangeType == this.lastTargetFolderFileSystemEventArgs.ChangeType) && (e.FullPath == this.lastTargetFolderFileSystemEventArgs.FullPath)) return;
 
-                this.lastSourceFolderFileSystemEventArgs = e;
+                this.lastTargetFolderFileSystemEventArgs = e;
 
                 // exit if it's just a deletion of a file or folder that was supposed to be copied or moved.
                 if (!File.Exists(e.FullPath) && !Directory.Exists(e.FullPath)) return;
@@ -2029,16 +2033,17 @@ namespace TalvaRel.IO
                 if (this.targetFileSystemChanges != null)
                 {
                     this.targetFileSystemChanges.Add(e);
+                    this.OnFileSystemChanged(new FileSystemChangedEventArgs(Locations.Target, e));
                 }
             }
             catch (ArgumentNullException exception)
             {
-                this.OnErrorOcurred(new ErrorOccurredEventArgs(e.FullPath, new System.Exception("ArgumentNullException raised from Source on Event " + e.ChangeType.ToString() + "\n" + exception.Message)));
+                this.OnErrorOcurred(new ErrorOccurredEventArgs(e.FullPath, new System.Exception("ArgumentNullException raised from Target on Event " + e.ChangeType.ToString() + "\n" + exception.Message)));
                 return;
             }
             catch (System.Exception exception)
             {
-                this.OnErrorOcurred(new ErrorOccurredEventArgs(e.FullPath, new System.Exception("Pre-Execute Exception raised from Source on Event " + e.ChangeType.ToString() + "\n" + exception.Message)));
+                this.OnErrorOcurred(new ErrorOccurredEventArgs(e.FullPath, new System.Exception("Pre-Execute Exception raised from Target on Event " + e.ChangeType.ToString() + "\n" + exception.Message)));
                 return;
             }
 
@@ -2064,7 +2069,7 @@ namespace TalvaRel.IO
                 }
                 catch (System.Exception exception)
                 {
-                    this.OnErrorOcurred(new ErrorOccurredEventArgs(e.FullPath, new System.Exception("Exception raised from Source on Event " + e.ChangeType.ToString() + "\n" + exception.Message)));
+                    this.OnErrorOcurred(new ErrorOccurredEventArgs(e.FullPath, new System.Exception("Exception raised from Target on Event " + e.ChangeType.ToString() + "\n" + exception.Message)));
                 }
             }
         }
@@ -2080,13 +2085,14 @@ namespace TalvaRel.IO
             if (this.targetFileSystemChanges != null)
             {
                 this.targetFileSystemChanges.Add(e);
+                this.OnFileSystemChanged(new FileSystemChangedEventArgs(Locations.Target, e));
             }
 
             if (this.autoUpdateChanges && (e.ChangeType == WatcherChangeTypes.Deleted))
             {
                 try
                 {
-                    if (File.Exists(e.FullPath))
+                    if (File.Exists(e.FullPath.Replace(this.targetBasePath, this.sourceBasePath)))
                     {
                         var file = new FileInfo(e.FullPath.Replace(this.targetBasePath, this.sourceBasePath));
                         if (file.Exists)
@@ -2119,7 +2125,6 @@ namespace TalvaRel.IO
             if (object.ReferenceEquals(e, this.lastTargetFolderFileSystemEventArgs)) return;
             if (string.IsNullOrEmpty(e.FullPath)) return;
             if (string.IsNullOrEmpty(e.OldFullPath)) return;
-            if (string.IsNullOrEmpty(e.FullPath) == string.IsNullOrEmpty(e.OldFullPath)) return;
             if ((this.lastTargetFolderFileSystemEventArgs != null) && (e.ChangeType == this.lastTargetFolderFileSystemEventArgs.ChangeType) && (e.FullPath == this.lastTargetFolderFileSystemEventArgs.FullPath)) return;
 
             this.lastTargetFolderFileSystemEventArgs = e;
@@ -2131,6 +2136,7 @@ namespace TalvaRel.IO
             if (this.targetFileSystemRenames != null)
             {
                 this.targetFileSystemRenames.Add(e);
+                this.OnFileSystemRenamed(new FileSystemRenamedEventArgs(Locations.Target, e));
             }
 
             if (this.autoUpdateChanges && (e.ChangeType == WatcherChangeTypes.Renamed))

@@ -291,7 +291,7 @@ namespace TalvaRel.Net
             url = uri;
             // Name is the last path segment after URL decoding, so "a%20b.txt" becomes "a b.txt".
             // It is computed without any network access.
-            name = Path.GetFileName(HttpUtility.UrlDecode(uri.OriginalString));
+            name = System.IO.Path.GetFileName(HttpUtility.UrlDecode(uri.OriginalString));
             fullPath = uri.OriginalString;
             this.bufferSize = bufferSize;
         }

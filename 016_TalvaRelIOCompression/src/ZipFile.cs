@@ -5,8 +5,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 
-using TalvaRel.IO.Compression.Zip;
-using TalvaRel.IO.Compression.Checksums;
+using ICSharpCode.SharpZipLib.Zip;
 using TalvaRel.ComponentModel;
 
 #endregion
@@ -208,11 +207,11 @@ namespace TalvaRel.IO.Compression
 		private static bool IsWithinDirectory(DirectoryInfo baseDirectory, string path)
 		{
 			// Trailing separators are trimmed so "C:\out\" and "C:\out" compare as equal.
-			string basePath = Path.GetFullPath(baseDirectory.FullName).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-			string fullPath = Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+			string basePath = Path.GetFullPath(baseDirectory.FullName).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
+			string fullPath = Path.GetFullPath(path).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
 
 			return fullPath.Equals(basePath, StringComparison.OrdinalIgnoreCase)
-				|| fullPath.StartsWith(basePath + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
+				|| fullPath.StartsWith(basePath + System.IO.Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
 		}
 
 		private void ZipFileToStream(
@@ -456,7 +455,7 @@ namespace TalvaRel.IO.Compression
 
 			// Entries are found by streaming, but each File is built from the central-directory
 			// entry that GetEntry returns for the same name.
-			TalvaRel.IO.Compression.Zip.ZipFile fastZipFile = new TalvaRel.IO.Compression.Zip.ZipFile(zipFile.FullName);
+			ICSharpCode.SharpZipLib.Zip.ZipFile fastZipFile = new ICSharpCode.SharpZipLib.Zip.ZipFile(zipFile.FullName);
 
 			try
 			{
@@ -480,7 +479,7 @@ namespace TalvaRel.IO.Compression
 								||
 							 (searchPattern == @"*.*")
 								||
-							 (WildCardString.Match(filename, searchPattern, true)))
+							 (Strings.Matches(filename, searchPattern, true)))
 							{
 								contents.Add(fastZipFile.GetEntry(entry.Name));
 							}
@@ -577,7 +576,7 @@ namespace TalvaRel.IO.Compression
 			ProgressChangedEventArgs eventArgs = null;
 			long totalBytesWritten = 0;
 
-			TalvaRel.IO.Compression.Zip.ZipFile fastZipFile = new TalvaRel.IO.Compression.Zip.ZipFile(zipFile.FullName);
+			ICSharpCode.SharpZipLib.Zip.ZipFile fastZipFile = new ICSharpCode.SharpZipLib.Zip.ZipFile(zipFile.FullName);
 
 			try
 			{
@@ -618,7 +617,7 @@ namespace TalvaRel.IO.Compression
 						{
 							directoryInfo =
 								new DirectoryInfo(
-								Path.Combine(
+								System.IO.Path.Combine(
 								outputDirectory.FullName,
 								currentDirNamePath)
 								);
@@ -898,7 +897,7 @@ namespace TalvaRel.IO.Compression
 			int progress = 0;
 			ProgressChangedEventArgs eventArgs = null;
 			long totalBytesWritten = 0;
-			TalvaRel.IO.Compression.Zip.ZipFile fastZipFile = new TalvaRel.IO.Compression.Zip.ZipFile(zipFile.FullName);
+			ICSharpCode.SharpZipLib.Zip.ZipFile fastZipFile = new ICSharpCode.SharpZipLib.Zip.ZipFile(zipFile.FullName);
 
 			try
 			{
@@ -1331,169 +1330,6 @@ namespace TalvaRel.IO.Compression
 
 		#endregion
 		
-		#region WildCardString
-
-		private class WildCardString
-		{
-			#region Public Static Methods
-
-			/// <summary>
-			/// Determines whether the specified STR is match.
-			/// </summary>
-			/// <param name="str">The STR.</param>
-			/// <param name="pattern">The pattern.</param>
-			/// <param name="ignoreCase">if set to <c>true</c> ignore case.</param>
-			/// <returns>
-			/// 	<c>true</c> if the specified STR is match; otherwise, <c>false</c>.
-			/// </returns>
-			public static bool Match(string str, string pattern, bool ignoreCase)
-			{
-				// ToLower on both sides gives a case-insensitive match under the current culture.
-				if (ignoreCase)
-				{
-					return Match(str.ToLower(), pattern.ToLower());
-				}
-
-				return Match(str, pattern);
-			}
-
-			/// <summary>
-			/// Determines whether the specified STR is match.
-			/// </summary>
-			/// <param name="str">The STR.</param>
-			/// <param name="pattern">The pattern.</param>
-			/// <returns>
-			/// 	<c>true</c> if the specified STR is match; otherwise, <c>false</c>.
-			/// </returns>
-			public static bool Match(string str, string pattern)
-			{
-				// Glob match supporting '*' (any run, including empty) and '?' (any one char).
-				// First phase compares the literal prefix up to the first '*'; if the pattern has
-				// no '*', lengths must be equal. Example: "a?c" matches "abc" but not "abcd".
-				int pos = 0;
-
-				if (str.Length >= pattern.Length)
-				{
-					while (true)
-					{
-						if (pos == pattern.Length)
-						{
-							return (pattern.Length == str.Length);
-						}
-
-						if (pattern[pos] == '*')
-						{
-							break;
-						}
-					
-						if ((pattern[pos] != str[pos]) && (pattern[pos] != '?'))
-						{
-							return false;
-						}
-					
-						pos++;
-					}
-				}
-				else
-				{
-					// Pattern is longer than str here, so a match is possible only if a '*'
-					// appears before str runs out; the '*' check comes first so "abc*" still
-					// matches "abc".
-					while (true)
-					{
-						if (pattern[pos] == '*')
-						{
-							break;
-						}
-
-						if (pos == str.Length)
-						{
-							return false;
-						}
-
-						if ((pattern[pos] != str[pos]) && (pattern[pos] != '?'))
-						{
-							return false;
-						}
-
-						pos++;
-					}
-				}
-
-				// strPos marks where the next segment may start in str; each segment between stars
-				// is matched at the leftmost position where it fits.
-				int segmentStart;
-				int strPos = pos;
-			
-				do
-				{
-					segmentStart = pos = pos + 1;
-			
-					// A trailing '*' matches whatever is left of str.
-					if (segmentStart == pattern.Length)
-					{
-						return true;
-					}
-
-					while (true)
-					{
-						if ((pos == pattern.Length) || (pattern[pos] == '*'))
-						{
-							break;
-						}
-
-						pos++;
-					}
-
-					while (true)
-					{
-						// Stop when the remaining str is shorter than the segment, so strIndex
-						// never runs past the end of str.
-						if ((pos - segmentStart) > (str.Length - strPos))
-						{
-							return false;
-						}
-
-						int patternIndex = segmentStart;
-						int strIndex = strPos;
-						bool segmentMatched = true;
-
-						while (patternIndex < pos)
-						{
-							if ((pattern[patternIndex] != str[strIndex]) && (pattern[patternIndex] != '?'))
-							{
-								segmentMatched = false;
-								break;
-							}
-
-							patternIndex++;
-							strIndex++;
-						}
-
-						if (segmentMatched)
-						{
-							break;
-						}
-
-						strPos++;
-					}
-
-					// Skip past the matched segment; later segments must start after it, which
-					// keeps segments in pattern order.
-					strPos += pos - segmentStart;
-				}
-				while (pos != pattern.Length);
-
-				// With no trailing '*', the last segment must end exactly at the end of str.
-				// Example: "*.txt" against "a.txt.bak" fails here.
-				return (strPos == str.Length);
-			}
-
-			#endregion
-		}
-
-		#endregion
-
 		#region File
 
 		/// <summary>

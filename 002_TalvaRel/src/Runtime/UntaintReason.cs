@@ -8,6 +8,7 @@ namespace TalvaRel.Runtime
         Unspecified = 0,
         Trusted = 1,
         NoContext = 2,
+        PrimitiveParameter = 3,
     }
 }
 namespace TalvaRel
