@@ -3,7 +3,7 @@
 # Ends with the line "N passed, N failed"; exits non-zero on a build error or a failed test.
 set -u
 cd "$(dirname "$0")"
-if ! dotnet build TalvaRel.sln -c Release -nologo -v q; then
+if ! dotnet build TalvaRel.sln -c Release -nologo -v q -clp:ErrorsOnly; then
   echo "0 passed, 1 failed"; exit 1
 fi
 pkgs=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: *//')

@@ -71,10 +71,13 @@ namespace TalvaRel {
 
 		/// <summary>
 		/// Grants the local users group full control of the folder (inherited by its files and
-		/// subfolders), so the program can write there whichever user installed it. Windows ACLs
-		/// only: other platforms throw PlatformNotSupportedException.
+		/// subfolders), so the program can write there whichever user installed it. ACLs exist on
+		/// Windows only; elsewhere the folder keeps the permissions it was created with.
 		/// </summary>
 		public static void SetAccessControl(Assembly assembly, Location location) {
+			if (System.Environment.OSVersion.Platform != PlatformID.Win32NT)
+				return;
+
 			DirectoryInfo directory = GetDirectory(assembly, location);
 
 			DirectorySecurity security = directory.GetAccessControl();

@@ -709,17 +709,17 @@ namespace TalvaRel.IO
             get { return this.sourceBasePath; }
             set
             {
-                // The trailing backslash lets prefix tests and path swapping work on whole folder
-                // names. "C:\Data" is stored as "C:\Data\", so "C:\Data2\x" does not start with
+                // The trailing separator (a backslash on Windows) lets prefix tests and path swapping
+                // work on whole folder names. "C:\Data" is stored as "C:\Data\", so "C:\Data2\x" does not start with
                 // it. A null value throws NullReferenceException, including when passed through
                 // the constructors.
-                if (value.LastIndexOf("\\") == (value.Length - 1))
+                if (value.LastIndexOf(System.IO.Path.DirectorySeparatorChar) == (value.Length - 1))
                 {
                     this.sourceBasePath = value;
                 }
                 else
                 {
-                    this.sourceBasePath = value + "\\";
+                    this.sourceBasePath = value + System.IO.Path.DirectorySeparatorChar;
                 }
             }
         }
@@ -740,13 +740,13 @@ namespace TalvaRel.IO
                 // Same normalisation for the target base. ReplicateFileSystem and the watcher
                 // handlers map paths by swapping these two strings, so both must end in the same
                 // separator.
-                if (value.LastIndexOf("\\") == (value.Length - 1))
+                if (value.LastIndexOf(System.IO.Path.DirectorySeparatorChar) == (value.Length - 1))
                 {
                     this.targetBasePath = value;
                 }
                 else
                 {
-                    this.targetBasePath = value + "\\";
+                    this.targetBasePath = value + System.IO.Path.DirectorySeparatorChar;
                 }
             }
         }
@@ -1163,9 +1163,9 @@ namespace TalvaRel.IO
                         // deleted directory from being descended into.
                         if (sourceDirectory.Exists)
                         {
-                            // A backslash is appended so that child paths keep the same form as
+                            // A separator is appended so that child paths keep the same form as
                             // the base paths used in the prefix swap.
-                            this.TryReplicateFileSystem(sourceDirectory.FullName + "\\", targetDirectory.FullName + "\\");
+                            this.TryReplicateFileSystem(sourceDirectory.FullName + System.IO.Path.DirectorySeparatorChar, targetDirectory.FullName + System.IO.Path.DirectorySeparatorChar);
                         }
 
                         // copy time last written from source to target folder.

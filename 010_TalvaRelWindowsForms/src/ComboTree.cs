@@ -188,7 +188,7 @@ namespace TalvaRel.Windows.Forms
 		Description("The TreeView's Selected Node.")]
 		public TreeNode SelectedNode
 		{
-			set { tvTreeView.SelectedNode = value; }
+			set { ((System.Windows.Forms.TreeView)tvTreeView).SelectedNode = value; }
 		}
 
 		[Browsable(true), DefaultValue(null),

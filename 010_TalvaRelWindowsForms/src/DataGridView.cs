@@ -105,7 +105,7 @@ namespace TalvaRel.Windows.Forms
         {
             get
             {
-                return this.allowUserToFilterData && string.IsNullOrEmpty(DataGridViewDataFilterColumnHeaderCell.GetFilterStatus(this));
+                return this.allowUserToFilterData && !string.IsNullOrEmpty(DataGridViewDataFilterColumnHeaderCell.GetFilterStatus(this));
             }
         }
 
@@ -122,6 +122,24 @@ namespace TalvaRel.Windows.Forms
             {
                 return column.HeaderText;
             }
+        }
+
+        /// <summary>
+        /// Counts the visible columns. Mono's Columns.GetColumnCount always returns 0.
+        /// </summary>
+        private int GetVisibleColumnCount()
+        {
+            int count = 0;
+
+            foreach (DataGridViewColumn column in this.Columns)
+            {
+                if (column.Visible)
+                {
+                    count++;
+                }
+            }
+
+            return count;
         }
 
         private void ShowQuickFind()
@@ -482,7 +500,7 @@ namespace TalvaRel.Windows.Forms
                             // CTRL + C
                             case Keys.C:
                                 {
-                                    IDataObject clipboardContent = this.GetClipboardContent();
+                                    DataObject clipboardContent = this.GetClipboardContent();
                                     string plainText = clipboardContent.GetText(TextDataFormat.UnicodeText);
 
                                     if (!string.IsNullOrEmpty(plainText))
@@ -698,7 +716,7 @@ namespace TalvaRel.Windows.Forms
             {
                 // This blocks unchecking the last visible column, and it blocks toggling nodes
                 // that are not tied to a column. It applies only to user actions.
-                if (!(e.Node.Tag is DataGridViewColumn) || (e.Node.Checked && this.Columns.GetColumnCount(DataGridViewElementStates.Visible) <= 1))
+                if (!(e.Node.Tag is DataGridViewColumn) || (e.Node.Checked && this.GetVisibleColumnCount() <= 1))
                 {
                     e.Cancel = true;
                 }
@@ -713,7 +731,7 @@ namespace TalvaRel.Windows.Forms
                 {
                     // Unchecking is applied only while more than one column is visible, which
                     // mirrors the BeforeCheck rule.
-                    if (e.Node.Checked || this.Columns.GetColumnCount(DataGridViewElementStates.Visible) > 1)
+                    if (e.Node.Checked || this.GetVisibleColumnCount() > 1)
                     {
                         ((DataGridViewColumn)e.Node.Tag).Visible = e.Node.Checked;
                     }
@@ -1160,7 +1178,7 @@ namespace TalvaRel.Windows.Forms
 
                     if (falseValue != null)
                     {
-                        return falseValue.Equals(cell.Value.ToString()) ? "False" : "False";
+                        return falseValue.Equals(cell.Value.ToString()) ? "False" : "True";
                     }
                 }
                 else if (IsNumeric(cell.Value) || cell.Value is DateTime)

@@ -159,7 +159,7 @@ namespace TalvaRel.Windows.Forms
 		/// </summary>
 		public void UpdateAutoCompleteCustomSource ()
 		{
-			AutoCompleteCustomSource = GetAutoCompleteCollection(this.DataGridView, this.DataPropertyName);			
+			AutoCompleteCustomSource = GetAutoCompleteCollection((DataGridView)this.DataGridView, this.DataPropertyName);			
 		}
 		public void SetAutoCompleteCustomSource (DataTable dataTable)
 		{
@@ -202,8 +202,10 @@ namespace TalvaRel.Windows.Forms
 			DataGridViewCellStyle dataGridViewCellStyle)
 		{			
 			// Runs after the base call so these settings override what the base text box cell
-			// applied.
-			base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+			// applied. Mono's text box cell would swap in its own plain editor there, so the base
+			// is skipped on Mono (its BeginEdit prepares the editor itself).
+			if (Type.GetType("Mono.Runtime") == null)
+				base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 			
 			// Both casts assume the cell lives in a DataGridViewAutoCompleteColumn and is edited
 			// by its own editing control.

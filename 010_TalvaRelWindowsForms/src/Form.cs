@@ -655,7 +655,7 @@ namespace TalvaRel.Windows.Forms {
       public void LoadFormSettings() {
          //	Create Settings object if it wasnt alreafy provided.
          if (_settings == null) {
-            _settings = new Settings(Settings.StoragePath.Storage);
+            _settings = new Settings(Settings.StoragePath.Local);
          }
 
          //	Retrieve settings
@@ -744,7 +744,7 @@ namespace TalvaRel.Windows.Forms {
       public void SaveFormSettings() {
          //	Create Settings object if it wasnt alreafy provided.
          if (_settings == null) {
-            _settings = new Settings(Settings.StoragePath.Storage);
+            _settings = new Settings(Settings.StoragePath.Local);
          }
 
          //	Only save size and location if the form is not minimized or maximized

@@ -27,7 +27,7 @@ namespace TalvaRel.Windows.Forms
 			// Counts are recomputed on every list change, so they hold only for the moment after
 			// the event.
 			this.ListChanged += new ListChangedEventHandler(Tasks_ListChanged);
-			this.ItemChanged += new ItemChangedEventHandler(Tasks_ItemChanged);
+			this.ItemChanged += new TalvaRel.ComponentModel.ItemChangedEventHandler(Tasks_ItemChanged);
 		}
 
 		#endregion
@@ -171,7 +171,7 @@ namespace TalvaRel.Windows.Forms
 				out this.success, out this.warning, out this.failure);
 		}
 
-		void Tasks_ItemChanged(object sender, ItemChangedEventArgs e)
+		void Tasks_ItemChanged(object sender, TalvaRel.ComponentModel.ItemChangedEventArgs e)
 		{
 			#region Event Handler: Task Action Status Changed
 			// Only Status changes raise TaskStatusChanged; Message changes do not.

@@ -18,7 +18,7 @@ namespace TalvaRel.Windows.Forms {
         ToolboxItem(true),
         ToolboxBitmap(typeof(System.Windows.Forms.TreeView)),
         DesignerCategory("TalvaRel")]
-    public class TreeView : System.Windows.Forms.TreeView {
+    public partial class TreeView : System.Windows.Forms.TreeView {
         bool _threeStateCheckBoxes = false;
         bool _cascadeCheckStateChanges = false;
         bool _reflectChildCheckStates = false;

@@ -205,7 +205,7 @@ namespace TalvaRel.Windows.Forms.AutoUpdate
 
 
 
-        private Form parent;
+        private System.Windows.Forms.Form parent;
         private Icon icon;
         private Uri updateUrl;
         private Guid upgradeCode;
@@ -376,7 +376,7 @@ namespace TalvaRel.Windows.Forms.AutoUpdate
                             // may be null, which leaves "ProductName v.".
                             this.title = this.msiUpdater.ProductName + " v." + this.msiUpdater.CurrentVersion?.ToString();
                         }
-                        else if (!string.IsNullOrEmpty(this.title) || title.StartsWith(this.msiUpdater.ProductName))
+                        else if (!string.IsNullOrEmpty(this.title) && title.StartsWith(this.msiUpdater.ProductName))
                         {
                             // This matches " v." followed by two or three dot-separated groups of
                             // 1 to 4 digits, such as " v.1.2" or " v.1.20.300". The search below
@@ -879,7 +879,7 @@ namespace TalvaRel.Windows.Forms.AutoUpdate
         /// <summary>
         /// Updates the system tray icon and tooltip while Downloading an update in a background worker.
         /// </summary>
-        private void bgwDownloadUpdate_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        private void bgwDownloadUpdate_ProgressChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e)
         {
             try
             {
