@@ -12,7 +12,7 @@ runner="${pkgs%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 xml=$(mktemp --suffix=.xml); rm -f "$xml"; trap 'rm -f "$xml"' EXIT
 export MONO_IOMAP=all
 timeout 1800 xvfb-run -a -s "-screen 0 1280x1024x24" \
-  mono "$runner" tests/TalvaRel.Tests/bin/Release/net48/TalvaRel.Tests.dll "$@" -parallel none -noshadow -xml "$xml"
+  mono "$runner" tests/TalvaRel.Tests/bin/Release/net48/TalvaRel.Tests.dll "$@" -parallel none -noshadow -noappdomain -xml "$xml"
 rc=$?
 if [ -s "$xml" ]; then
   grep -o '<assembly [^>]*>' "$xml" | awk '

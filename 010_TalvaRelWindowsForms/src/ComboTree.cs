@@ -109,9 +109,10 @@ namespace TalvaRel.Windows.Forms
 					cboState = System.Windows.Forms.VisualStyles.ComboBoxState.Disabled;
 				}
 
-				// Falls back to the classic combo button when visual styles are off, since the
-				// themed renderer needs them.
-				if(System.Windows.Forms.Application.VisualStyleState == System.Windows.Forms.VisualStyles.VisualStyleState.NoneEnabled)
+				// Falls back to the classic combo button when visual styles are off or not supported
+				// (as under Mono), since the themed renderer needs them.
+				if(System.Windows.Forms.Application.VisualStyleState == System.Windows.Forms.VisualStyles.VisualStyleState.NoneEnabled
+					|| !System.Windows.Forms.VisualStyles.VisualStyleRenderer.IsSupported)
 					ControlPaint.DrawComboButton(e.Graphics,0,0,this.Width,this.Height,btnState);
 				else
 					System.Windows.Forms.ComboBoxRenderer.DrawDropDownButton(e.Graphics,new Rectangle(0,0,this.Width,this.Height),cboState);

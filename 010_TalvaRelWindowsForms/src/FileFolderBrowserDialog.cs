@@ -73,7 +73,7 @@ namespace TalvaRel.Windows.Forms
 				{
 					return null;
 				}
-				if (Path.GetFileNameWithoutExtension(Path.GetFileName(this.openFileDialog.FileName)).StartsWith("Folder Selection.")
+				if (Path.GetFileNameWithoutExtension(Path.GetFileName(this.openFileDialog.FileName)).StartsWith("Folder Selection")
 				    && File.Exists(this.openFileDialog.FileName) == false)
 				{
 					return null;

@@ -334,7 +334,7 @@ namespace TalvaRel.Windows.Forms
 			for (int i = 0; i < tabStrips.Count; i++)
 			{
 				TabStripItem item = tabStrips[i];
-				int width = TabPadding * 2 + TextRenderer.MeasureText(item.Caption, this.Font).Width;
+				int width = TabPadding * 2 + TextRenderer.MeasureText(item.Caption, this.Font).Width + 4;
 				if (item.Image != null) width += ImageSize + TabPadding / 2;
 				if (item.AllowClose) width += CloseBoxSize + TabPadding;
 				widths[i] = width;
