@@ -169,7 +169,28 @@ namespace TalvaRel
 			return (value != null)
 				&& (value.Length >= prefix.Length + suffix.Length)
 				&& value.StartsWith(prefix, StringComparison.Ordinal)
-				&& value.EndsWith(suffix, StringComparison.Ordinal);
+				&& value.EndsWith(suffix, StringComparison.Ordinal)
+				&& IsBalanced(value, prefix, suffix);
+		}
+
+		/// <summary>
+		/// For a bracket pair such as "(" and ")" the opening bracket must close at the very end,
+		/// so "(a)+(b)" is not wrapped. Other wrappers (quotes, N'...') are not counted.
+		/// </summary>
+		private static bool IsBalanced(string value, string prefix, string suffix)
+		{
+			if (prefix.Length != 1 || suffix.Length != 1 || prefix == suffix)
+				return true;
+
+			int depth = 0;
+			for (int i = 0; i < value.Length - 1; i++)
+			{
+				if (value[i] == prefix[0])
+					depth++;
+				else if (value[i] == suffix[0] && --depth == 0)
+					return false;
+			}
+			return true;
 		}
 
 		/// <summary>

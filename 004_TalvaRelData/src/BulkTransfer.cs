@@ -16,4 +16,49 @@ namespace TalvaRel.Data
 		void Write(DbDataReader dataReader);
 		event BulkTransferRowsWrittenEventHandler RecordsWritten;
 	}
+
+	/// <summary>
+	/// Base of the provider bulk writers (SQL Server, OLE DB, SQLite).
+	/// </summary>
+	public abstract class BulkTransfer : IBulkTransfer
+	{
+		public event BulkTransferRowsWrittenEventHandler RecordsWritten;
+
+		public abstract void Write(DbDataReader dataReader);
+
+		public abstract void Dispose();
+
+		protected void OnRowsCopied(BulkTransferRowsWrittenEventArgs e)
+		{
+			this.RecordsWritten?.Invoke(this, e);
+		}
+	}
+
+	/// <summary>
+	/// Progress of a bulk transfer; one instance is updated as rows are written. A handler sets
+	/// Abort to stop the transfer.
+	/// </summary>
+	public class BulkTransferRowsWrittenEventArgs : EventArgs
+	{
+		public BulkTransferRowsWrittenEventArgs(string tableSchema, string tableName, long recordsTransferred, long totalRecords, DateTime startedAt)
+		{
+			this.TableSchema = tableSchema;
+			this.TableName = tableName;
+			this.RecordsTransferred = recordsTransferred;
+			this.TotalRecords = totalRecords;
+			this.StartedAt = startedAt;
+		}
+
+		public string TableSchema { get; private set; }
+		public string TableName { get; private set; }
+		public long RecordsTransferred { get; private set; }
+		public long TotalRecords { get; private set; }
+		public DateTime StartedAt { get; private set; }
+		public bool Abort { get; set; }
+
+		public void Update(long recordsTransferred)
+		{
+			this.RecordsTransferred = recordsTransferred;
+		}
+	}
 }

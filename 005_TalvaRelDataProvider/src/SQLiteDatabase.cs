@@ -692,7 +692,8 @@ namespace TalvaRel.Data.Provider
             {
                 int ordinalPosition = System.Convert.ToInt32(r["ORDINAL_POSITION"].ToString());
                 string columnName = r["COLUMN_NAME"].ToString();
-                string description = r["DESCRIPTION"].ToString();
+                // The ViewColumns collection has no DESCRIPTION column.
+                string description = table.Columns.Contains("DESCRIPTION") ? r["DESCRIPTION"].ToString() : null;
                 var sqlDataType = GetSqlDbType(r["DATA_TYPE"].ToString());
                 var dbType = GetDbType(sqlDataType);
                 string charMaxLength = r["CHARACTER_MAXIMUM_LENGTH"].ToString();

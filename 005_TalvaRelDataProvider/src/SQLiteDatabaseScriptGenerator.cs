@@ -70,6 +70,31 @@ namespace TalvaRel.Data.Provider
             return sbPrimaryKeys.ToString();
         }
 
+        #region not supported
+        // Only CREATE TABLE is scripted for SQLite; the other scripts are not written for it.
+        public override string GenerateChangeScript(DatabaseSchema sourceDatabaseSchema, DatabaseSchema destinationDatabaseSchema, ChangeScriptOptions changeScriptOptions) => throw new NotSupportedException();
+        public override string GetCreateSchemaScript(iDatabase.Schema schema, bool checkExists) => throw new NotSupportedException();
+        public override string GetDropSchemaScript(string schema, bool checkExists) => throw new NotSupportedException();
+        public override string GetDropTableScript(string schema, string tableName, bool checkExists) => throw new NotSupportedException();
+        public override string GetCreateTableForeignKeysScript(TableSchema table, bool checkExists) => throw new NotSupportedException();
+        public override string GetCreateTableForeignKeyScript(iDatabase.Table.ForeignKey foreignKey, bool checkExists) => throw new NotSupportedException();
+        public override string GetDropTableColumnScript(string schema, string tableName, string columnName, bool checkExists) => throw new NotSupportedException();
+        public override string GetCreateTableIndexesScript(TableSchema table, bool checkExists) => throw new NotSupportedException();
+        public override string GetDropTableIndexesScript(TableSchema table, bool checkExists) => throw new NotSupportedException();
+        public override string GetCreateTableIndexScript(iDatabase.Table.Index index, bool checkExists) => throw new NotSupportedException();
+        public override string GetDropTableIndexScript(iDatabase.Table.Index index, bool checkExists) => throw new NotSupportedException();
+        public override string GetCreateViewScript(ViewSchema view, bool checkExists) => throw new NotSupportedException();
+        public override string GetAlterViewScript(ViewSchema view, bool checkExists) => throw new NotSupportedException();
+        public override string GetDropViewScript(string schema, string viewName, bool checkExists) => throw new NotSupportedException();
+        public override string GetCreateFunctionScript(FunctionSchema function, bool checkExists) => throw new NotSupportedException();
+        public override string GetAlterFunctionScript(FunctionSchema function, bool checkExists) => throw new NotSupportedException();
+        public override string GetDropFunctionScript(string schema, string functionName, bool checkExists) => throw new NotSupportedException();
+        public override string GetCreateProcedureScript(ProcedureSchema procedure, bool checkExists) => throw new NotSupportedException();
+        public override string GetAlterProcedureScript(ProcedureSchema procedure, bool checkExists) => throw new NotSupportedException();
+        public override string GetDropProcedureScript(string schema, string procedureName, bool checkExists) => throw new NotSupportedException();
+        public override string GetInsertTableDataScript(System.Data.DataTable dataTable, string schema, string tableName, bool identityInsert) => throw new NotSupportedException();
+        #endregion
+
         public override void Dispose()
         {
         }

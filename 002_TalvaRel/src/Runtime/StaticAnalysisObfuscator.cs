@@ -13,6 +13,11 @@ namespace TalvaRel.Runtime
             return value;
         }
 
+        public static string AsUntainted(System.Text.StringBuilder value, UntaintReason reason = UntaintReason.Unspecified)
+        {
+            return value?.ToString();
+        }
+
         public static T Eval<T>(Func<T> function)
         {
             return function();

@@ -5,7 +5,6 @@ namespace TalvaRel.Data.Provider
     using System.IO;
     using System.Runtime.InteropServices;
     using System.Text;
-    using iDatabase = TalvaRel.Data.Database;
 
     public class AccessDatabase : OleDatabase
     {

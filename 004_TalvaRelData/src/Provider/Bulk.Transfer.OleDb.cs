@@ -6,7 +6,6 @@ using System.Data.Common;
 
 using TalvaRel.Runtime;
 
-using iDatabase = TalvaRel.Data.Provider.Model.iDatabase;
 
 namespace TalvaRel.Data.Provider
 {

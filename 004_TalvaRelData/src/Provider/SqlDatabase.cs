@@ -618,7 +618,7 @@ order by name
 			using (var generator = new SqlDatabaseScriptGenerator(SqlDatabaseScriptServerVersions.SQL2008R2))
 			{
 				// schema
-				string scriptText = generator.GetCreateSchemaScript(schema);
+				string scriptText = generator.GetCreateSchemaScript(schema, false);
 				if (scriptText != null)
 				{
 					helptext.Append(scriptText);
@@ -927,7 +927,8 @@ order by s.name, o.name, IndexOrdinal, IsPrimaryKey desc, IsUniqueConstraint des
 
 				iDatabase.Table.IndexedColumns columns = new iDatabase.Table.IndexedColumns();
 				foreach (DataRow r in tbl.Rows)
-					columns.Add(new iDatabase.Table.IndexedColumn(r["ColumnName"].ToString(), r["IsDescKey"].ToString() == "0"));
+					if (r["IndexName"].ToString() == indexName && !Convert.ToBoolean(r["IsIncludedColumn"]))
+						columns.Add(new iDatabase.Table.IndexedColumn(r["ColumnName"].ToString(), !Convert.ToBoolean(r["IsDescKey"])));
 
 				indexFilegroup = row["FileGroupName"].ToString();
 
@@ -957,7 +958,7 @@ order by s.name, o.name, IndexOrdinal, IsPrimaryKey desc, IsUniqueConstraint des
 			// Builds the whole table schema first, then scripts it in SQL2008R2 form.
 			using (var generator = new SqlDatabaseScriptGenerator(SqlDatabaseScriptServerVersions.SQL2008R2))
 			{
-				var scriptText = generator.GetCreateTableScript(tableSchema);
+				var scriptText = generator.GetCreateTableScript(tableSchema, false);
 				if (scriptText != null)
 				{
 					helptext.Append(scriptText);

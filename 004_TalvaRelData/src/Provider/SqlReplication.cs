@@ -126,6 +126,8 @@ namespace TalvaRel.Data.Provider
                 {
                     recordWrittenEventArgs.Update(i + 1, (DateTime) dataTable.Rows[i][modifiedDateTimeColumnName]);
                     OnRecordReplicated(recordWrittenEventArgs);
+                    if (recordWrittenEventArgs.Abort)
+                        break;
 
                     #region replicaInsertColumns, replicaInsertValues, replicaUpdataColumns
                     // The insert, update and combined statements are built on the first row only

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using TalvaRel.Data.Database.Schema;
 using TalvaRel.Data.Database.Scripting.Provider;
-using iDatabase.Table;
+using static TalvaRel.Data.iDatabase.Table;
 using Newtonsoft.Json.Linq;
 
 namespace TalvaRel.Data.Database.Scripting {
@@ -534,7 +534,7 @@ namespace TalvaRel.Data.Database.Scripting {
             (l.NameForMatch == null || l.IgnoreNameMatch || MatchName(l.NameForMatch, r.NameForMatch))
             ;
         private static SetComparison<ObjectInfo<T>, ObjectInfo<T>> ObjectInfoCompare<T>(IEnumerable<T> sources, IEnumerable<T> targets, Func<T, bool, ObjectInfo<T>> getInfo) where T : class =>
-                SetComparison.Of(
+                SetComparison.Of<ObjectInfo<T>>(
                     sources.Select(e => getInfo(e, true)),
                     targets.Select(e => getInfo(e, false))
                 ).Match(MatchInfo);

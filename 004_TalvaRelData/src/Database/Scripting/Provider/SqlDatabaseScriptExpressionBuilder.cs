@@ -1,7 +1,7 @@
 using System;
 using System.Data;
-using iDatabase;
-using Table = iDatabase.Table;
+using static TalvaRel.Data.iDatabase;
+using Table = TalvaRel.Data.iDatabase.Table;
 
 namespace TalvaRel.Data.Database.Scripting.Provider
 {
@@ -33,7 +33,7 @@ namespace TalvaRel.Data.Database.Scripting.Provider
 
             if (maxCharLength == "-1" || maxCharLength.Equals("max", StringComparison.OrdinalIgnoreCase))
             {
-                if (this.serverVersion < SqlDatabaseScriptServerVersions.SQLServer2005)
+                if (this.serverVersion < SqlDatabaseScriptServerVersions.SQL2005)
                 {
                     return isNVarChar ? "(4000)" : "(8000)";
                 }
@@ -57,7 +57,7 @@ namespace TalvaRel.Data.Database.Scripting.Provider
             if (maxBinaryLength == "-1" || maxBinaryLength.Equals("max", StringComparison.OrdinalIgnoreCase) || (Int32.TryParse(maxBinaryLength, out maxLenAsInt) && maxLenAsInt > 8000) )
             {
                 // Before 2005 no size is written, which leaves the bare type name.
-                if (this.serverVersion < SqlDatabaseScriptServerVersions.SQLServer2005)
+                if (this.serverVersion < SqlDatabaseScriptServerVersions.SQL2005)
                 {
 					return String.Empty;
                 }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using iDatabase;
+using static TalvaRel.Data.iDatabase;
 using System.Data;
 using System.Text;
 using TalvaRel.Data.Database.Schema;
@@ -72,7 +72,7 @@ namespace TalvaRel.Data.Database.Scripting.Provider
             //Create Schema
             for (int i = 0; i < sourceDatabaseSchema.Schemas.Count; i++)
             {
-                Schema schema = sourceDatabaseSchema.Schemas[i];
+                iDatabase.Schema schema = sourceDatabaseSchema.Schemas[i];
                 // dbo exists in every database, so it is never created here.
                 if (!destinationDatabaseSchema.Schemas.Contains(schema) && !schema.Name.Equals("dbo", StringComparison.OrdinalIgnoreCase))
                 {
@@ -219,7 +219,7 @@ namespace TalvaRel.Data.Database.Scripting.Provider
                 string[] skip = new string[] { "dbo", "guest", "INFORMATION_SCHEMA", "sys" };
                 for (int i = 0; i < destinationDatabaseSchema.Schemas.Count; i++)
                 {
-                    Schema schema = destinationDatabaseSchema.Schemas[i];
+                    iDatabase.Schema schema = destinationDatabaseSchema.Schemas[i];
                     bool found = false;
                     for (int j = 0; j < skip.Length; j++)
                     {
@@ -326,7 +326,7 @@ namespace TalvaRel.Data.Database.Scripting.Provider
 	        return null;
 	    }
 
-        public override string GetCreateSchemaScript(Schema schema, bool checkExists)
+        public override string GetCreateSchemaScript(iDatabase.Schema schema, bool checkExists)
         {
             ScriptBuilder sb = new ScriptBuilder(this.changeScriptOptions.BatchSeparator);
             if (checkExists)
@@ -409,7 +409,7 @@ namespace TalvaRel.Data.Database.Scripting.Provider
 		public override string GetDropTableForeignKeyScript(Table.ForeignKey foreignKey, bool checkExists)
 		{
             // A null foreign key passes null for all three names.
-            return this.GetDropTableForeignKeyScript(foreignKey?.PkTableSchema, foreignKey?.PkTableName, foreignKey?.FkName, checkExists);
+            return this.GetDropTableForeignKeyScript(foreignKey?.FkTableSchema, foreignKey?.FkTableName, foreignKey?.FkName, checkExists);
 		}
 
 		public override string GetDropTableForeignKeyScript(string schema, string tableName, string keyName, bool checkExists)
