@@ -372,7 +372,7 @@ namespace TalvaRel.DbCommander
                 if (control.Parent != null && e.Database != null && e.Database.Connection != null && control.Parent.GetType() == typeof(TabStripItem))
                 {
                     TabStripItem tab = (TabStripItem)control.Parent;
-                    tab.Text = this.GetConnectionName(e.Database, 30);
+                    tab.Caption = this.GetConnectionName(e.Database, 30);
                     tab.ToolTipText = this.GetConnectionName(e.Database, 120);
 
                     toolTips.SetToolTip(tcConnections, GetConnectionName(e.Database, 120));

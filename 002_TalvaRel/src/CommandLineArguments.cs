@@ -7,7 +7,7 @@ namespace TalvaRel {
 	/// <summary>
 	/// Base class for command-line options. Each public property of the derived class marked with
 	/// [CommandLineSwitch] (and optionally [CommandLineAlias]) is filled from the process's
-	/// command line, given as /name:value, -name:value or /name=value. A bool switch given
+	/// command line, given as /name:value, -name:value, /name=value or -name value. A bool switch given
 	/// without a value is set to true. /?, -? and /help set Help.
 	/// </summary>
 	public class CommandLineArguments {
@@ -79,7 +79,8 @@ namespace TalvaRel {
 
 		#region methods
 		private void Parse(string[] args) {
-			foreach (string arg in args) {
+			for (int i = 0; i < args.Length; i++) {
+				string arg = args[i];
 				if (string.IsNullOrEmpty(arg) || (arg[0] != '/' && arg[0] != '-'))
 					continue;
 
@@ -97,6 +98,9 @@ namespace TalvaRel {
 				}
 
 				CommandLineSwitchRecord record = m_switches.Find(item => item.IsMatch(name));
+				// "-name value": a switch that needs a value takes the next argument.
+				if (record != null && value == null && record.Type != typeof(bool) && i + 1 < args.Length)
+					value = args[++i];
 				if (record != null)
 					record.SetValue(this, value);
 			}

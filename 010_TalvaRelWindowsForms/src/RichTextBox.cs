@@ -70,8 +70,8 @@ namespace TalvaRel.Windows.Forms
 
             if (Type.GetType("Mono.Runtime") != null)
             {
-                int charWidth = Math.Max(1, TextRenderer.MeasureText("\u2500", this.Font).Width);
-                InsertTextAsRtf(new string('\u2500', Math.Max(1, image.Width / charWidth)), this.Font, RtfColor.Grayish);
+                float charWidth = Math.Max(1, TextRenderer.MeasureText(new string('\u2500', 10), this.Font, Size.Empty, TextFormatFlags.NoPadding).Width) / 10f;
+                InsertTextAsRtf(new string('\u2500', Math.Max(1, (int)(image.Width / charWidth))), this.Font, RtfColor.Grayish);
                 return;
             }
 

@@ -2,11 +2,8 @@ namespace TalvaRel.Windows.Forms.Data.Commander
 {
     using TalvaRel.Data;
     using TalvaRel.Data.Provider;
-    using TalvaRel.Data.Text;
     using TalvaRel.Windows.Forms;
-    using TalvaRel.Windows.Forms.Data.Commander.Controls;
     using TalvaRel.Windows.Forms.Win32;
-    using General;
     using System;
     using System.Collections.Generic;
     using System.Data;
@@ -688,6 +685,11 @@ namespace TalvaRel.Windows.Forms.Data.Commander
             // Each option below sits in its own try, so one failing lookup does not stop the rest.
             // Each item is added before its populate call, so it remains even if that call throws.
             parentItem.DropDownItems.Clear();
+            // The help-text item added with the table item is cleared above, so it is added again.
+            System.Windows.Forms.ToolStripMenuItem helpItem = new System.Windows.Forms.ToolStripMenuItem(tvObjNodeSqlHelpTextLabel);
+            helpItem.Image = dataObjectImageList.Images[imgKeySqlScript];
+            helpItem.Click += new EventHandler(toolStripMenuItemObjectHelpText_Click);
+            parentItem.DropDownItems.Add(helpItem);
             try
             {
                 System.Windows.Forms.ToolStripMenuItem columnsItem = new System.Windows.Forms.ToolStripMenuItem("Columns");
@@ -736,6 +738,8 @@ namespace TalvaRel.Windows.Forms.Data.Commander
             // Each option node is added before its populate call, so a node stays in the tree even
             // when populating it throws.
             parentNode.Nodes.Clear();
+            // The help-text node added with the table node is cleared above, so it is added again.
+            parentNode.Nodes.Add(tvObjNodeHelpTextName, tvObjNodeSqlHelpTextLabel, imgKeySqlScript, imgKeySqlScript);
             try
             {
                 PopulateTableColumns(db, table, parentNode.Nodes.Add("Columns", "Columns", imgKeyDataTableColumns, imgKeyDataTableColumns));

@@ -359,6 +359,8 @@ namespace TalvaRel.Windows.Forms.Data.Commander
         private void PopulateViewOptions(iDatabase db, iDatabase.View view, TreeNode parentNode)
         {
             parentNode.Nodes.Clear();
+            // The help-text node added with the view node is cleared above, so it is added again.
+            parentNode.Nodes.Add(tvObjNodeHelpTextName, tvObjNodeSqlHelpTextLabel, imgKeySqlScript, imgKeySqlScript);
 
             // The Columns node is created and then filled. PopulateViewColumns removes it again
             // when the view has no columns.
@@ -558,15 +560,15 @@ namespace TalvaRel.Windows.Forms.Data.Commander
                     tItem.Tag = p;
 
                     // Directions other than these three get no image.
-                    switch (p.Direction)
+                    switch (p.Mode)
                     {
-                        case iDatabase.ParameterDirection.Input:
+                        case iDatabase.Function.Parameter.Modes.Input:
                             tItem.Image = dataObjectImageList.Images[imgKeyInput];
                             break;
-                        case iDatabase.ParameterDirection.Output:
+                        case iDatabase.Function.Parameter.Modes.Output:
                             tItem.Image = dataObjectImageList.Images[imgKeyOutput];
                             break;
-                        case iDatabase.ParameterDirection.InputOutput:
+                        case iDatabase.Function.Parameter.Modes.InputOutput:
                             tItem.Image = dataObjectImageList.Images[imgKeyInputOutput];
                             break;
                     }
@@ -595,17 +597,17 @@ namespace TalvaRel.Windows.Forms.Data.Commander
                     TreeNode item = new TreeNode(p.ToDisplayName()) ;
                     item.Tag = p ;
 
-                    switch (p.Direction)
+                    switch (p.Mode)
                     {
-                        case iDatabase.ParameterDirection.Input:
+                        case iDatabase.Function.Parameter.Modes.Input:
                             item.ImageKey = imgKeyInput;
                             item.SelectedImageKey = imgKeyInput;
                             break;
-                        case iDatabase.ParameterDirection.Output:
+                        case iDatabase.Function.Parameter.Modes.Output:
                             item.ImageKey = imgKeyOutput;
                             item.SelectedImageKey = imgKeyOutput;
                             break;
-                        case iDatabase.ParameterDirection.InputOutput:
+                        case iDatabase.Function.Parameter.Modes.InputOutput:
                             item.ImageKey = imgKeyInputOutput;
                             item.SelectedImageKey = imgKeyInputOutput;
                             break;

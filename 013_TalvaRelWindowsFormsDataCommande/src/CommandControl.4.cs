@@ -5,8 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using TalvaRel.Data;
 using TalvaRel.Data.Provider;
-using TalvaRel.DataExt.CSharp;
-using TalvaRel.Security;
 using TalvaRel.Windows.Forms;
 
 namespace TalvaRel.Windows.Forms.Data.Commander
@@ -374,7 +372,7 @@ namespace TalvaRel.Windows.Forms.Data.Commander
 				{
 					iDatabase.Function function = (iDatabase.Function)selectedNode.Parent.Tag;
 					using(iDatabase db = (iDatabase)iDatabase.Clone())
-						PopulateFunctionOptions(db, function, selectedNode);
+						PopulateFunctionOptions(db, function, selectedNode.Parent);
 					tvDbObjects.SelectedNode = selectedNode.Parent;
 					return;
 				}
@@ -382,7 +380,7 @@ namespace TalvaRel.Windows.Forms.Data.Commander
 				{
 					iDatabase.Procedure procedure = (iDatabase.Procedure)selectedNode.Parent.Tag;
 					using(iDatabase db = (iDatabase)iDatabase.Clone())
-						PopulateProcedureOptions(db, procedure, selectedNode);
+						PopulateProcedureOptions(db, procedure, selectedNode.Parent);
 					tvDbObjects.SelectedNode = selectedNode.Parent;
 					return;
 				}

@@ -107,19 +107,19 @@ namespace TalvaRel.Windows.Forms.Data.Commander
                             else
                             {
                                 // The first parameter decides the shape of the template. If it is
-                                // the return value, the call is written as an assignment, and the
+                                // the result, the call is written as an assignment, and the
                                 // later parameters are joined with ", " and closed with ")". For
                                 // example, a return value followed by @a and @b in function dbo.f
                                 // gives "set @result = dbo.f(@a, @b)".
                                 for (int j = 0; j < parameters.Count; j++)
                                 {
-                                    if (j == 0 && parameters[j].Mode == TalvaRel.Data.iDatabase.Function.Parameter.Modes.ReturnValue)
+                                    if (j == 0 && parameters[j].IsResult)
                                     {
                                         strCommand += "set @result = " + data.ToString() + "(";
                                     }
                                     else if (j == 0)
                                     {
-                                        strCommand += data.ToString() + " " + parameters[j].Name + (j < parameters.Count - 1 ? ", " : "");
+                                        strCommand += data.ToString() + "(" + parameters[j].Name + (j < parameters.Count - 1 ? ", " : ")");
                                     }
                                     else
                                     {
@@ -165,10 +165,10 @@ namespace TalvaRel.Windows.Forms.Data.Commander
                             TalvaRel.Data.iDatabase.Procedure.ParameterCollection parameters = ((TalvaRel.Data.iDatabase)newConnection).GetProcedureParameters(data.Schema, data.Name);
                             for (int j = 0; j < parameters.Count; j++)
                             {
-                                // Parameters whose mode is not Set are marked " output". For
-                                // example, @a (Set) and @b (another mode) give "exec dbo.p @a, @b
+                                // Parameters whose mode is not Input are marked " output". For
+                                // example, @a (Input) and @b (another mode) give "exec dbo.p @a, @b
                                 // output".
-                                strCommand += parameters[j].Name + (parameters[j].Mode == TalvaRel.Data.iDatabase.Procedure.Parameter.Modes.Set ? "" : " output") + (j < parameters.Count - 1 ? ", " : "");
+                                strCommand += parameters[j].Name + (parameters[j].Mode == TalvaRel.Data.iDatabase.Procedure.Parameter.Modes.Input ? "" : " output") + (j < parameters.Count - 1 ? ", " : "");
                             }
 
                             this.tvDbObjects.DoDragDrop(strCommand, DragDropEffects.Copy | DragDropEffects.Move);
@@ -182,7 +182,7 @@ namespace TalvaRel.Windows.Forms.Data.Commander
                             TalvaRel.Data.iDatabase.Procedure.ParameterCollection parameters = ((TalvaRel.Data.iDatabase)newConnection).GetProcedureParameters(data.Schema, data.Name);
                             for (int j = 0; j < parameters.Count; j++)
                             {
-                                strCommand += parameters[j].Name + (parameters[j].Mode == TalvaRel.Data.iDatabase.Procedure.Parameter.Modes.Set ? "" : " output") + (j < parameters.Count - 1 ? ", " : "");
+                                strCommand += parameters[j].Name + (parameters[j].Mode == TalvaRel.Data.iDatabase.Procedure.Parameter.Modes.Input ? "" : " output") + (j < parameters.Count - 1 ? ", " : "");
                             }
 
                             this.tvDbObjects.DoDragDrop(strCommand, DragDropEffects.Copy | DragDropEffects.Move);
@@ -460,7 +460,7 @@ namespace TalvaRel.Windows.Forms.Data.Commander
                 this.ResizeCombobox((ToolStripComboBox)sender);
                 // The column list is cleared first, so a failed or cleared table selection never
                 // leaves the previous table's columns showing.
-                this.toolStripComboBoxTableColumns.ComboBox.DataSource = null;
+                this.toolStripComboBoxTableColumns.ComboBox.Items.Clear();
                 this.toolStripButtonTables.Enabled = this.toolStripComboBoxTables.SelectedItem != null;
                 if (this.toolStripComboBoxTables.SelectedItem == null)
                     return;
@@ -492,7 +492,7 @@ namespace TalvaRel.Windows.Forms.Data.Commander
             {
                 // The column list is cleared again here, so it stays empty after a failure
                 // part-way through.
-                this.toolStripComboBoxTableColumns.ComboBox.DataSource = null;
+                this.toolStripComboBoxTableColumns.ComboBox.Items.Clear();
                 MessageBox.Show(this, "Error occurred while selecting table '" + this.toolStripComboBoxTables.Text + "'. " + ex.Message, "Table selection error!", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
@@ -548,9 +548,9 @@ namespace TalvaRel.Windows.Forms.Data.Commander
             // them did not run.
             if (this.toolStripComboBoxDatabases.SelectedIndex < 0)
             {
-                this.toolStripComboBoxTables.ComboBox.DataSource = null;
+                this.toolStripComboBoxTables.ComboBox.Items.Clear();
                 this.toolStripComboBoxTables.SelectedIndex = -1;
-                this.toolStripComboBoxTableColumns.ComboBox.DataSource = null;
+                this.toolStripComboBoxTableColumns.ComboBox.Items.Clear();
                 this.toolStripComboBoxTableColumns.SelectedIndex = -1;
             }
         }
@@ -587,7 +587,7 @@ namespace TalvaRel.Windows.Forms.Data.Commander
             // may still hold the columns of a table that no longer exists.
             if (this.toolStripComboBoxTables.SelectedIndex < 0)
             {
-                this.toolStripComboBoxTableColumns.ComboBox.DataSource = null;
+                this.toolStripComboBoxTableColumns.ComboBox.Items.Clear();
                 this.toolStripComboBoxTableColumns.SelectedIndex = -1;
             }
         }
@@ -600,7 +600,7 @@ namespace TalvaRel.Windows.Forms.Data.Commander
         {
             if (this.toolStripComboBoxTables.SelectedItem == null)
             {
-                this.toolStripComboBoxTableColumns.ComboBox.DataSource = null;
+                this.toolStripComboBoxTableColumns.ComboBox.Items.Clear();
                 return;
             }
             TalvaRel.Data.iDatabase.Table tableValue = (TalvaRel.Data.iDatabase.Table)((BindingObject)this.toolStripComboBoxTables.SelectedItem).Object;

@@ -5,16 +5,6 @@ using TalvaRel.Windows.Forms.Data;
 namespace TalvaRel.Windows.Forms.Data.Commander {
 	public partial class CommandControl : System.Windows.Forms.UserControl
 	{
-		#region Enumerations
-
-		private enum SqlSyntaxFormats : int {
-			Compact=0,
-			Formatted,
-			Dissected
-		}
-
-		#endregion
-
 		#region Form Overrides
 		protected override void Dispose( bool disposing )
 		{
@@ -334,12 +324,12 @@ namespace TalvaRel.Windows.Forms.Data.Commander {
 			try{
 				string original = String.Empty;
 				// The clicked menu item chooses the style; any sender other than the dissected or
-				// compact item, including the parent format item, gets Formatted.
+				// compact item, including the parent format item, gets Readable.
 				SqlSyntaxFormats syntaxFormat = sender == dissectedToolStripMenuItem 
-							? SqlSyntaxFormats.Dissected 
+							? SqlSyntaxFormats.Dessected 
 							: (sender == compactToolStripMenuItem
 								? SqlSyntaxFormats.Compact
-								: SqlSyntaxFormats.Formatted
+								: SqlSyntaxFormats.Readable
 								);
 				// With no selection the whole text is formatted and replaced; otherwise only the
 				// selection is replaced, leaving the rest of the text untouched.
@@ -432,8 +422,10 @@ namespace TalvaRel.Windows.Forms.Data.Commander {
 				}
 			}
 			TalvaRel.Windows.Forms.ToolStripMruItem toolStripMruItem = (TalvaRel.Windows.Forms.ToolStripMruItem)sender;
-			commandFile = new System.IO.FileInfo(toolStripMruItem.KeyValuePair.Key);
-			if(!commandFile.Exists){
+			// The entry's file becomes the command file only when it exists (OpenCommandFile sets
+			// it), so a declined removal leaves Save pointing at the current file.
+			System.IO.FileInfo file = new System.IO.FileInfo(toolStripMruItem.KeyValuePair.Key);
+			if(!file.Exists){
 				if(DialogResult.Yes == MessageBox.Show(this, "The file does not exist, do you want to remove it from the list?", "File not found.", MessageBoxButtons.YesNo, MessageBoxIcon.Warning)){
 					// The list is reloaded before the entry is removed and saved, so entries added
 					// elsewhere since the menu was opened are not overwritten.
@@ -442,11 +434,11 @@ namespace TalvaRel.Windows.Forms.Data.Commander {
 					toolStripMruList1.Save();
 					// After removing a missing file, the open dialog starts in that file's folder,
 					// so a moved or renamed file is easy to find again.
-					openCommandFileDialog.InitialDirectory = commandFile.Directory.FullName;
+					openCommandFileDialog.InitialDirectory = file.Directory.FullName;
 					OpenCommandText();
 				}
 			}else{
-				OpenCommandFile(commandFile);
+				OpenCommandFile(file);
 			}
 		}
 

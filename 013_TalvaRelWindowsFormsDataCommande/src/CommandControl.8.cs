@@ -960,7 +960,7 @@ namespace TalvaRel.Windows.Forms.Data.Commander {
             this.eventLogToolStrip.Name = "eventLogToolStrip";
             this.eventLogToolStrip.Size = new System.Drawing.Size(979, 25);
             this.eventLogToolStrip.TabIndex = 1;
-            this.eventLogToolStrip.Click += new System.EventHandler(this.toolStripButtonClearMsgLog_Click);
+            this.toolStripButtonClearMsgLog.Click += new System.EventHandler(this.toolStripButtonClearMsgLog_Click);
             // 
             // toolStripButtonClearMsgLog
             // 

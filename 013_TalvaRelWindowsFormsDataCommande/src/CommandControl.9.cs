@@ -52,9 +52,9 @@ namespace TalvaRel.Windows.Forms.Data.Commander
                     }
                     if (statementStartsWithNewLine && depth > 0 && statement != Environment.NewLine && !statement.StartsWith(Environment.NewLine + GetIndentation(depth)))
                     {
-                        // Environment.NewLine is "\r\n" on Windows, so inserting at index 2 places
-                        // the indentation just after the line break.
-                        statement = statement.Insert(2, GetIndentation(depth));
+                        // Inserting at the length of Environment.NewLine places the indentation just
+                        // after the line break ("\r\n" on Windows, "\n" elsewhere).
+                        statement = statement.Insert(Environment.NewLine.Length, GetIndentation(depth));
                     }
                     if (sqlEndsWithNewLine && !statement.EndsWith(GetIndentation(depth)))
                     {

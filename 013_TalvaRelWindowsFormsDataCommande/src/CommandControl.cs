@@ -310,6 +310,7 @@ namespace TalvaRel.Windows.Forms.Data.Commander
 
       this.txtCommand.DragEnter += new DragEventHandler(this.txtCommand_DragEnter);
       this.txtCommand.DragDrop += new DragEventHandler(this.txtCommand_DragDrop);
+      this.txtCommand.AutoCompleteRequest += this.txtCommand_AutoCompleteRequest;
     }
     #endregion
 
@@ -412,7 +413,7 @@ namespace TalvaRel.Windows.Forms.Data.Commander
 
       if (this.DesignMode) return;
 
-      TalvaRel.AppData appData = TalvaRel.AppData.GetDirectory(TalvaRel.AppData.Location.Common, true);
+      DirectoryInfo appData = TalvaRel.AppData.GetDirectory(TalvaRel.AppData.Location.Common, true);
       FileInfo fileUserSettings = new FileInfo(appData.FullName + "\\SyntaxFormating.xml");
       FileInfo fileLocalSettings = new FileInfo(System.Windows.Forms.Application.StartupPath + "\\SyntaxFormating.xml");
 

@@ -5,23 +5,17 @@ using System.Text;
 using System.IO.Compression;
 using TalvaRel.Xml;
 using System.Windows.Forms;
-using TalvaRel.SQLBusinessObjectCreator.BusinessObjects;
 using TalvaRel.Windows.Forms;
 using TalvaRel.Windows.Forms.Data;
 using System.Collections;
 using System.Linq;
 using Microsoft.TeamFoundation.Client;
 using Microsoft.TeamFoundation.VersionControl.Client;
-using Microsoft.TeamFoundation.Framework.Common;
-using Microsoft.TeamFoundation.WorkItemTracking.Client;
-using TalvaRel.Xml.Schema;
 using TalvaRel.Data;
-using Microsoft.TeamFoundation.Framework.Client;
 using TalvaRel.SQLBusinessObjectCreator.Properties;
 using TalvaRel.SQLBusinessObjectCreator.Generators;
 using Newtonsoft;
 using Newtonsoft.Json;
-using TaskDialogButton = TalvaRel.Windows.Forms.TaskDialog.TaskDialogButton;
 
 namespace TalvaRel.SQLBusinessObjectCreator
 {

@@ -403,8 +403,8 @@ namespace TalvaRel.SQLBusinessObjectCreator
 
                         objectTypes |= SchemaObjectTypes.Views;
                         objectTypes |= SchemaObjectTypes.Functions;
-                        objectTypes |= SchemaObjectTypes.StoredProcedures;
-                        objectTypes |= SchemaObjectTypes.Scripts;
+                        objectTypes |= SchemaObjectTypes.Procedures;
+                        objectTypes |= SchemaObjectTypes.Schemas;
 
                         this.database.GenTables = this.chkGenTables.Checked;
                         this.database.GenViews = this.chkGenViews.Checked;
@@ -577,10 +577,10 @@ namespace TalvaRel.SQLBusinessObjectCreator
                 Context.UnloadProjectConfig();
 
                 // If we were started with a command, decide whether to stop or continue with the next database project
-                if (Program.Arguments.Command != Arguments.Commands.None)
+                if (Program.Arguments.Command != Arguments.Commands.Unknown)
                 {
                     // If we ran this from the command line to compile a single database project, we are done
-                    if(Program.Arguments.Command == Arguments.Commands.Compile && Context.DatabaseProjects.Count() == 1 )
+                    if(Program.Arguments.Command == Arguments.Commands.Compile && Context.DatabaseProjects.Count() <= 1 )
                     {
                         // A command-line compile of a single project ends here without any prompt.
                         Application.Exit();

@@ -40,7 +40,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
             string returnText = x.Replace(" ", "_").Replace(".", "_");
             // The check runs after the replacements, so "Date.Time" does not become "@DateTime".
             // It ends up as "Date_Time" and is not in the list.
-            if (reservedSystemWords.Contains(returnText, StringComparison.CurrentCulture))
+            if (reservedSystemWords.Contains(returnText, StringComparer.CurrentCulture))
             {
                 returnText = "@" + returnText;
             }
@@ -328,8 +328,8 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
             }
         }
         /// <summary>
-        /// True means the generated C# type can already hold null, so no "?" is added. Single is
-        /// listed as true, so float columns never get "float?", even though Single is a value type.
+        /// True means the generated C# type can already hold null, so no "?" is added. Single is a
+        /// value type like the other numbers.
         /// </summary>
         protected static bool isCSharpDataTypeNullable(DbType dbType)
         {
@@ -367,7 +367,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
                 case DbType.Object:
                     return true;
                 case DbType.Single:
-                    return true;
+                    return false;
                 case DbType.String:
                 case DbType.StringFixedLength:
                     return true;

@@ -20,7 +20,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
             {
                 StringBuilder builder = new StringBuilder();
                 int parameterCount = 0;
-                foreach (TalvaRel.Windows.Forms.Data.Parameter parameter in procedure.Parameters)
+                foreach (Parameter parameter in procedure.Parameters)
                 {
                     // Entries at ordinal 0 and OUT-mode entries never appear in the C# signature
                     // or call. The same filter in toMethodParameters keeps the argument list in
@@ -110,7 +110,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
             {
                 int parameterCount = 0;
                 StringBuilder builder = new StringBuilder();
-                foreach (TalvaRel.Windows.Forms.Data.Parameter parameter in procedure.Parameters)
+                foreach (Parameter parameter in procedure.Parameters)
                 {
                     if (parameter.OrdinalPosition > 0)
                     {
@@ -161,7 +161,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
             {
                 StringBuilder builder = new StringBuilder();
                 int parameterCount = 0;
-                foreach (Windows.Forms.Data.Parameter parameter in procedure.Parameters)
+                foreach (Parameter parameter in procedure.Parameters)
                 {
                     if (parameter.OrdinalPosition > 0 && parameter.ParameterMode != Parameter.Modes.OUT)
                     {

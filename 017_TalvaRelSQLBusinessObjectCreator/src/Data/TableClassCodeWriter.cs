@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Text;
-using TalvaRel.Collections;
 
 namespace TalvaRel.SQLBusinessObjectCreator.Data
 {
@@ -22,7 +21,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
             return toClassName(table) + "." + toEntityName(table);
         }
 
-        internal static string toCSharpDataType(Column column)
+        internal string toCSharpDataType(Column column)
         {
             return column.Name != null ? CodeWriter.toCSharpDataType(column.DbType) : "Object";
         }

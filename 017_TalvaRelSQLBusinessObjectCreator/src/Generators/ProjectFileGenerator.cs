@@ -52,13 +52,14 @@ namespace TalvaRel.SQLBusinessObjectCreator.Generators
 		public string[] ProjectFolderNames { get { return GeneratedProjectFolderNames; } }
 
 		/// <summary>
-		/// True only when every name in GeneratedCodeFileNames is present, ignoring case.
+		/// True only when every name in GeneratedCodeFileNames is present, ignoring case; false
+		/// while the folder of a new project does not exist yet.
 		/// </summary>
 		public bool IsAllGeneratedFilesPresent
 		{
 			get
 			{
-				var files = projectDirectory.GetFiles();
+				var files = projectDirectory.Exists ? projectDirectory.GetFiles() : new FileInfo[0];
 				return GeneratedCodeFileNames.All(gcf => files.Any(pdf => pdf.Name.Equals(gcf, StringComparison.OrdinalIgnoreCase)));
 			}
 		}

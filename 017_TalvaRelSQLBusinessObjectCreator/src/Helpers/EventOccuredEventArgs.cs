@@ -31,14 +31,16 @@ namespace TalvaRel.SQLBusinessObjectCreator.Helpers {
   public delegate void EventOccuredEventHandler(object sender, EventOccuredEventArgs e);
 
   /// <summary>
-  /// Severity of a reported message; Info is the default value.
+  /// Severity of a reported message; Info is the default value. None marks output that
+  /// matched none of the warning or error samples.
   /// </summary>
   public enum EventType {
     Info,
     Notice,
     Success,
     Warning,
-    Error
+    Error,
+    None
   }
 
 }

@@ -4,27 +4,6 @@ using System.Linq;
 
 namespace TalvaRel.SQLBusinessObjectCreator.Helpers
 {
-    public class EventOccuredEventArgs : EventArgs
-    {
-        #region Constructors
-
-        public EventOccuredEventArgs(string message, EventType type = EventType.Info)
-        {
-            Message = message;
-            Type = type;
-        }
-
-        #endregion
-
-        #region Properties
-
-        public EventType Type { get; set; }
-
-        public string Message { get; set; }
-
-        #endregion
-    }
-
     public abstract class HelperBase : IDisposable
     {
         #region Properties

@@ -1,13 +1,9 @@
-using TalvaRel.Configuration;
 using System;
 using System.IO;
 using System.Threading.Tasks;
 using TalvaRel;
 
 using TalvaRel.Data;
-using TalvaRel.Data.Configuration;
-using TalvaRel.Data.Providers;
-using TalvaRel.Data.ConfigurationEntities;
 
 
 namespace TalvaRel.SQLBusinessObjectCreator.Helpers

@@ -6,9 +6,6 @@ using System.Threading.Tasks;
 using TalvaRel;
 
 using TalvaRel.Data;
-using TalvaRel.Data.Configuration;
-using TalvaRel.Data.Providers;
-using TalvaRel.Data.ConfigurationEntities;
 
 
 namespace TalvaRel.SQLBusinessObjectCreator.Helpers

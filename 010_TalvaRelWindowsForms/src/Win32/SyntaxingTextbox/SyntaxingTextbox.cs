@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Text;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -160,6 +161,20 @@ namespace TalvaRel.Windows.Forms.Win32.SyntaxingTextbox
             {
                 this.maxUndoRedoSteps = Math.Max(0, value);
                 TrimUndoSteps();
+            }
+        }
+
+        /// <summary>
+        /// Setting the text replaces all of it (with the box's format): it is coloured in full.
+        /// </summary>
+        public override string Text
+        {
+            get { return base.Text; }
+            set
+            {
+                this.colouredText = null;
+                this.colouredSyntax = null;
+                base.Text = value;
             }
         }
 
@@ -385,7 +400,8 @@ namespace TalvaRel.Windows.Forms.Win32.SyntaxingTextbox
         /// <summary>
         /// Colours the characters whose syntax changed since the last colouring, keeping the
         /// selection (and on Windows the scroll position, with redrawing held back). Text that is
-        /// new since then (typed, pasted or set) is first reset to the box's colour and font.
+        /// new since then (typed, pasted or set) is first reset to the box's colour and font. Many
+        /// changes are written at once as RTF: each selection format is slow under Mono.
         /// </summary>
         private void ApplyColours(string text, int[] syntax)
         {
@@ -402,6 +418,44 @@ namespace TalvaRel.Windows.Forms.Win32.SyntaxingTextbox
             }
             int newEnd = text.Length - suffix;
 
+            // Ranges to format: start, length, descriptor (-1: the box's colour and font), font too.
+            // Selections are kept to one line: Mono's selection formats reach one character too far
+            // for each line break inside the selection (harmless at the end of the text).
+            List<int[]> formats = new List<int[]>();
+            if (newEnd == text.Length)
+                formats.Add(new int[] { prefix, text.Length - prefix, -1, 1 });
+            else
+            {
+                for (int start = prefix; start < newEnd; )
+                {
+                    int lineEnd = text.IndexOf('\n', start, newEnd - start);
+                    if (lineEnd < 0) lineEnd = newEnd;
+                    formats.Add(new int[] { start, lineEnd - start, -1, 1 });
+                    start = lineEnd + 1;
+                }
+            }
+
+            int i = 0;
+            while (i < text.Length)
+            {
+                int old = i < prefix ? this.colouredSyntax[i] : (i >= newEnd ? this.colouredSyntax[i - text.Length + oldLength] : -1);
+                if (text[i] == '\n' || syntax[i] == old)
+                {
+                    i++;
+                    continue;
+                }
+
+                int start = i;
+                bool font = HasFont(old) || HasFont(syntax[i]);
+                for (i++; i < text.Length && text[i] != '\n' && syntax[i] == syntax[start]; i++)
+                {
+                    old = i < prefix ? this.colouredSyntax[i] : (i >= newEnd ? this.colouredSyntax[i - text.Length + oldLength] : -1);
+                    if (old == syntax[i]) break;
+                    font |= HasFont(old);
+                }
+                formats.Add(new int[] { start, i - start, syntax[start], font ? 1 : 0 });
+            }
+
             this.colouring = true;
             int selectionStart = this.SelectionStart;
             int selectionLength = this.SelectionLength;
@@ -416,40 +470,29 @@ namespace TalvaRel.Windows.Forms.Win32.SyntaxingTextbox
                     SendMessage(this.Handle, WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
                 }
 
-                // Selections are coloured line by line: Mono's selection formats reach one character
-                // too far for each line break inside the selection (harmless at the end of the text).
-                if (newEnd == text.Length)
-                    SetSelectionFormat(prefix, text.Length - prefix, -1, true);
-                else
+                if (formats.Count > 100)
                 {
-                    for (int start = prefix; start < newEnd; )
+                    // The whole text in its colours; then the box's font (RTF sizes are in half
+                    // points) and the descriptors' fonts.
+                    this.Rtf = GetRtf(text, syntax);
+                    formats.Clear();
+                    formats.Add(new int[] { 0, text.Length, -2, 1 });
+                    for (i = 0; i < text.Length; i++)
                     {
-                        int lineEnd = text.IndexOf('\n', start, newEnd - start);
-                        if (lineEnd < 0) lineEnd = newEnd;
-                        SetSelectionFormat(start, lineEnd - start, -1, true);
-                        start = lineEnd + 1;
+                        if (text[i] == '\n' || !HasFont(syntax[i])) continue;
+                        int start = i;
+                        while (i < text.Length && text[i] != '\n' && syntax[i] == syntax[start]) i++;
+                        formats.Add(new int[] { start, i - start, syntax[start], 1 });
                     }
                 }
 
-                int i = 0;
-                while (i < text.Length)
+                foreach (int[] format in formats)
                 {
-                    int old = i < prefix ? this.colouredSyntax[i] : (i >= newEnd ? this.colouredSyntax[i - text.Length + oldLength] : -1);
-                    if (text[i] == '\n' || syntax[i] == old)
-                    {
-                        i++;
-                        continue;
-                    }
-
-                    int start = i;
-                    bool font = old >= 0 && this.syntaxDescriptors.Count > old && this.syntaxDescriptors[old].Font != null;
-                    for (i++; i < text.Length && text[i] != '\n' && syntax[i] == syntax[start]; i++)
-                    {
-                        old = i < prefix ? this.colouredSyntax[i] : (i >= newEnd ? this.colouredSyntax[i - text.Length + oldLength] : -1);
-                        if (old == syntax[i]) break;
-                        font |= old >= 0 && this.syntaxDescriptors.Count > old && this.syntaxDescriptors[old].Font != null;
-                    }
-                    SetSelectionFormat(start, i - start, syntax[start], font);
+                    if (format[1] <= 0) continue;
+                    SyntaxDescriptor descriptor = format[2] >= 0 ? this.syntaxDescriptors[format[2]] : null;
+                    this.Select(format[0], format[1]);
+                    if (format[2] != -2) this.SelectionColor = descriptor != null ? descriptor.Color : this.ForeColor;
+                    if (format[3] != 0) this.SelectionFont = descriptor != null && descriptor.Font != null ? descriptor.Font : this.Font;
                 }
 
                 this.colouredText = text;
@@ -468,19 +511,64 @@ namespace TalvaRel.Windows.Forms.Win32.SyntaxingTextbox
             }
         }
 
-        /// <summary>
-        /// Gives the characters the descriptor's colour (and font), or the box's for -1. The font is
-        /// set only when asked or the descriptor has one (setting it is slow under Mono).
-        /// </summary>
-        private void SetSelectionFormat(int start, int length, int descriptor, bool font)
+        private bool HasFont(int descriptor)
         {
-            if (length <= 0) return;
+            return descriptor >= 0 && descriptor < this.syntaxDescriptors.Count && this.syntaxDescriptors[descriptor].Font != null;
+        }
 
-            SyntaxDescriptor syntax = descriptor >= 0 ? this.syntaxDescriptors[descriptor] : null;
-            this.Select(start, length);
-            this.SelectionColor = syntax != null ? syntax.Color : this.ForeColor;
-            if (font || (syntax != null && syntax.Font != null))
-                this.SelectionFont = syntax != null && syntax.Font != null ? syntax.Font : this.Font;
+        /// <summary>
+        /// The text as RTF, each character in its descriptor's colour (the box's for -1).
+        /// </summary>
+        private string GetRtf(string text, int[] syntax)
+        {
+            StringBuilder rtf = new StringBuilder(text.Length * 2);
+            // Each colour is in the table once (Mono's reader merges equal entries); entry 1 is the
+            // box's colour.
+            List<int> colours = new List<int>();
+            colours.Add(this.ForeColor.ToArgb());
+            int[] entries = new int[this.syntaxDescriptors.Count];
+            for (int i = 0; i < entries.Length; i++)
+            {
+                entries[i] = colours.IndexOf(this.syntaxDescriptors[i].Color.ToArgb());
+                if (entries[i] < 0)
+                {
+                    entries[i] = colours.Count;
+                    colours.Add(this.syntaxDescriptors[i].Color.ToArgb());
+                }
+            }
+
+            rtf.Append(@"{\rtf1\ansi\deff0{\fonttbl{\f0\fnil ").Append(this.Font.Name).Append(@";}}{\colortbl ;");
+            foreach (int colour in colours)
+            {
+                Color color = Color.FromArgb(colour);
+                rtf.Append(@"\red").Append(color.R).Append(@"\green").Append(color.G).Append(@"\blue").Append(color.B).Append(';');
+            }
+            rtf.Append(@"}\f0\fs").Append((int)Math.Round(this.Font.SizeInPoints * 2)).Append(@"\cf1 ");
+
+            int entry = 0;
+            for (int i = 0; i < text.Length; i++)
+            {
+                char c = text[i];
+                if (c != '\n' && (syntax[i] < 0 ? 0 : entries[syntax[i]]) != entry)
+                {
+                    entry = syntax[i] < 0 ? 0 : entries[syntax[i]];
+                    rtf.Append(@"\cf").Append(entry + 1).Append(' ');
+                }
+                switch (c)
+                {
+                    case '\\': rtf.Append(@"\\"); break;
+                    case '{': rtf.Append(@"\{"); break;
+                    case '}': rtf.Append(@"\}"); break;
+                    case '\t': rtf.Append(@"\tab "); break;
+                    case '\n': rtf.Append(@"\par "); break;
+                    default:
+                        if (c > 255) rtf.Append(@"\u").Append((short)c).Append('?');
+                        else if (c > 127) rtf.Append(@"\'").Append(((int)c).ToString("x2"));
+                        else rtf.Append(c);
+                        break;
+                }
+            }
+            return rtf.Append('}').ToString();
         }
 
         /// <summary>

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+namespace TalvaRel.SQLBusinessObjectCreator.Data
+{
+    public class Parameters : List<Parameter> { }
+}
