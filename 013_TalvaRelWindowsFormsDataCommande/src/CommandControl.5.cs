@@ -205,8 +205,10 @@ namespace TalvaRel.Windows.Forms.Data.Commander
 		private void CommandControl_HandleCreated(object sender, EventArgs e)
 		{
 			// handleChanged is set only while the window handle exists and reset when the handle
-			// is destroyed.
-			this.handleChanged.Set();
+			// is destroyed. Mono raises HandleCreated before the control records the thread that
+			// owns the handle, and an Invoke made before that runs on the calling worker thread,
+			// so the signal is posted to run once the handle is complete.
+			this.BeginInvoke(new MethodInvoker(() => this.handleChanged.Set()));
 		}
 
 		private void CommandControl_HandleDestroyed(object sender, EventArgs e)

@@ -578,8 +578,10 @@ namespace TalvaRel.Windows.Forms.Data.Commander
           this.txtEventLog.AppendText(TalvaRel.Environment.NewLine);
 
         // The line is as wide as the log minus the scrollbar width and an 8-pixel margin, and is
-        // drawn as two rows: silver over black.
-        Image horizontalLine = new Bitmap(this.txtEventLog.Width - SystemInformation.VerticalScrollBarWidth - 8, 2);
+        // drawn as two rows: silver over black. It is at least one pixel wide: a log in the
+        // collapsed results pane can be narrower than the margins (Mono lays it out that way),
+        // and a bitmap of no width cannot be made.
+        Image horizontalLine = new Bitmap(Math.Max(1, this.txtEventLog.Width - SystemInformation.VerticalScrollBarWidth - 8), 2);
         Graphics g = Graphics.FromImage(horizontalLine);
         g.DrawLine(Pens.Silver, 0, 0, horizontalLine.Width, 0);
         g.DrawLine(Pens.Black, 0, 1, horizontalLine.Width, 1);
