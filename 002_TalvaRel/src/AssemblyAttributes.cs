@@ -34,9 +34,6 @@ namespace TalvaRel {
 
 		#region constructors
 		public AssemblyAttributes(Assembly assembly) {
-			if (assembly == null)
-				throw new ArgumentNullException("assembly");
-
 			this.assembly = assembly;
 		}
 		#endregion

@@ -7,8 +7,8 @@ namespace TalvaRel {
 	/// <summary>
 	/// Base class for command-line options. Each public property of the derived class marked with
 	/// [CommandLineSwitch] (and optionally [CommandLineAlias]) is filled from the process's
-	/// command line, given as /name:value, -name:value, /name=value or -name value. A bool switch given
-	/// without a value is set to true. /?, -? and /help set Help.
+	/// command line, given as /name:value, -name:value or -name value. A bool switch given without a
+	/// value is set to true. /?, -? and /help set Help.
 	/// </summary>
 	public class CommandLineArguments {
 		#region properties
@@ -86,7 +86,7 @@ namespace TalvaRel {
 
 				string name = arg.TrimStart('/', '-');
 				string value = null;
-				int separator = name.IndexOfAny(new char[] { ':', '=' });
+				int separator = name.IndexOf(':');
 				if (separator >= 0) {
 					value = name.Substring(separator + 1);
 					name = name.Substring(0, separator);

@@ -23,11 +23,6 @@ namespace TalvaRel {
 				return (m_aliases);
 			}
 		}
-		public PropertyInfo Property {
-			get {
-				return (m_property);
-			}
-		}
 		public Type Type {
 			get {
 				return (m_property.PropertyType);

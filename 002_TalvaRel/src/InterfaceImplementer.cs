@@ -15,9 +15,6 @@ namespace TalvaRel {
         private static ModuleBuilder moduleBuilder;
 
         public static Type GetImplementation(Type interfaceType) {
-            if (interfaceType == null || !interfaceType.IsInterface)
-                throw new ArgumentException("An interface type is required.", "interfaceType");
-
             lock (implementations) {
                 Type implementation;
                 if (!implementations.TryGetValue(interfaceType, out implementation)) {

@@ -19,7 +19,6 @@ namespace TalvaRel.IO
         public long Value
         {
             get { return crc; }
-            set { crc = (uint)value; }
         }
 
         public void Reset()

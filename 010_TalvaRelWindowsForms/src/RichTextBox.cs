@@ -66,8 +66,6 @@ namespace TalvaRel.Windows.Forms
         /// </summary>
         public void InsertImage(Image image)
         {
-            if (image == null) throw new ArgumentNullException("image");
-
             if (Type.GetType("Mono.Runtime") != null)
             {
                 float charWidth = Math.Max(1, TextRenderer.MeasureText(new string('\u2500', 10), this.Font, Size.Empty, TextFormatFlags.NoPadding).Width) / 10f;

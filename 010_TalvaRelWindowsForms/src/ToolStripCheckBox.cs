@@ -74,16 +74,6 @@ namespace TalvaRel.Windows.Forms
             ((CheckBox)Control).CheckedChanged += new EventHandler(checkBox_CheckedChanged);
         }
 
-        /// <summary>
-        /// Creates a new instance of the ToolStripCheckBox class using a name.
-        /// </summary>
-        /// <param name="name">The name by which to create the control.</param>
-        public ToolStripCheckBox(string name)
-            : base(ToolStripCheckBox.CreateControlInstance(), name)
-        {
-            ((CheckBox)Control).CheckedChanged += new EventHandler(checkBox_CheckedChanged);
-        }
-
         #endregion
 
         #region Instance Properties

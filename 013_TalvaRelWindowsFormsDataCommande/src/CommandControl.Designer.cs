@@ -96,7 +96,6 @@ namespace TalvaRel.Windows.Forms.Data.Commander {
         private System.Windows.Forms.ToolStripButton toolStripButtonClearMsgLog;
         private System.Windows.Forms.TabPage tpResults;
         private TalvaRel.Windows.Forms.Data.DataGridViewExplorer executionControl;
-        private System.Drawing.Size Size;
         #endregion
     }
 }

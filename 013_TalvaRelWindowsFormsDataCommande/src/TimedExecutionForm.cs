@@ -32,9 +32,6 @@ namespace TalvaRel.Windows.Forms.Data.Commander
         #endregion
 
         #region Constructors
-        public TimedExecutionForm() : this(null)
-        {
-        }
         /// <summary>
         /// A previous schedule, if any, prefills the fields; a start time that has already passed
         /// is moved to now.

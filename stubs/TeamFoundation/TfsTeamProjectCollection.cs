@@ -9,24 +9,15 @@ namespace Microsoft.TeamFoundation.Client
 {
     public class TfsTeamProjectCollection : IDisposable
     {
-        private bool disposed;
-
         public TfsTeamProjectCollection(Uri uri)
         {
-            if (uri == null)
-                throw new ArgumentNullException("uri");
-            this.Uri = uri;
         }
 
-        public Uri Uri { get; private set; }
-
-        public bool HasAuthenticated { get; private set; }
-
+        /// <summary>
+        /// There is no server to sign in to, so this always succeeds.
+        /// </summary>
         public void EnsureAuthenticated()
         {
-            if (this.disposed)
-                throw new ObjectDisposedException(GetType().Name);
-            this.HasAuthenticated = true;
         }
 
         /// <summary>
@@ -35,13 +26,12 @@ namespace Microsoft.TeamFoundation.Client
         public T GetService<T>()
         {
             if (typeof(T) == typeof(VersionControlServer))
-                return (T)(object)new VersionControlServer(this);
+                return (T)(object)new VersionControlServer();
             return default(T);
         }
 
         public void Dispose()
         {
-            this.disposed = true;
         }
     }
 }

@@ -91,11 +91,6 @@ namespace TalvaRel.Data.Provider
 			/// </summary>
 			public static string GetConnectionString(FileInfo sourceFile, string password)
 			{
-				if (sourceFile == null)
-				{
-					throw new ArgumentNullException("sourceFile");
-				}
-
 				DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
 				builder["Provider"] = sourceFile.Extension.Equals(".accdb", StringComparison.OrdinalIgnoreCase) ? "Microsoft.ACE.OLEDB.12.0" : "Microsoft.Jet.OLEDB.4.0";
 				builder["Data Source"] = sourceFile.FullName;

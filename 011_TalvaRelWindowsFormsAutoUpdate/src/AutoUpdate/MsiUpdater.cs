@@ -46,11 +46,6 @@ namespace TalvaRel.AutoUpdate
 
         public MsiUpdater(Guid upgradeCode, Uri updateUrl)
         {
-            if (upgradeCode == Guid.Empty)
-                throw new ArgumentException("Upgrade code not specified.", "upgradeCode");
-            if (updateUrl == null)
-                throw new ArgumentNullException("updateUrl");
-
             this.upgradeCode = upgradeCode;
             this.updateUrl = updateUrl;
             this.downloadDirectory = new DirectoryInfo(Path.Combine(Path.GetTempPath(), upgradeCode.ToString("B").ToUpper()));
@@ -162,8 +157,6 @@ namespace TalvaRel.AutoUpdate
         /// </summary>
         public override void PerformUpdate()
         {
-            if (!UpdateAvailable)
-                throw new InvalidOperationException("No downloaded update is available.");
             if (System.Environment.OSVersion.Platform != PlatformID.Win32NT)
                 throw new PlatformNotSupportedException("Windows Installer is not available on this platform.");
 

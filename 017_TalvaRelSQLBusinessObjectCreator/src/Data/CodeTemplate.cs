@@ -20,7 +20,6 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
 
         public CodeTemplate(string name, AccessModifier accessModifier, string nameSpace)
         {
-            this.Name = name;
             this.AccessModifier = accessModifier;
             this.NameSpace = nameSpace ?? string.Empty;
 
@@ -40,7 +39,6 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
 
         #region Properties
 
-        public string Name { get; private set; }
         public StringBuilder Code { get { return this.code; } }
         public AccessModifier AccessModifier { get; private set; }
         public string NameSpace { get; private set; }

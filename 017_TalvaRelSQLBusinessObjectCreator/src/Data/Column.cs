@@ -23,10 +23,5 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
         public int OrdinalPosition { get; set; }
 
         public string QuotedName { get { return "[" + this.Name + "]"; } }
-
-        public override string ToString()
-        {
-            return this.Name;
-        }
     }
 }

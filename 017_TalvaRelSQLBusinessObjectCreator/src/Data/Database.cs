@@ -242,11 +242,6 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
             };
         }
 
-        public override string ToString()
-        {
-            return this.Name;
-        }
-
         #endregion
     }
 }

@@ -28,10 +28,5 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
         {
             get { return string.IsNullOrEmpty(this.Schema) ? this.Name : this.Schema + "." + this.Name; }
         }
-
-        public override string ToString()
-        {
-            return this.DisplayName;
-        }
     }
 }

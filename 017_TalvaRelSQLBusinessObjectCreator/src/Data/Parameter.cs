@@ -27,10 +27,5 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
         public int OrdinalPosition { get; set; }
         public Modes ParameterMode { get; set; }
         public bool IsResult { get; set; }
-
-        public override string ToString()
-        {
-            return this.ParameterName;
-        }
     }
 }

@@ -36,10 +36,5 @@ namespace TalvaRel.SQLBusinessObjectCreator.Data
         {
             get { return string.IsNullOrEmpty(this.SchemaName) ? this.Name : this.SchemaName + "." + this.Name; }
         }
-
-        public override string ToString()
-        {
-            return this.DisplayName;
-        }
     }
 }

@@ -45,9 +45,6 @@ namespace TalvaRel.SQLBusinessObjectCreator.Helpers
         /// </summary>
         public void CheckOutFiles(DirectoryInfo directory, string searchPattern, SearchOption searchOption)
         {
-            if (this.workspace == null)
-                throw new InvalidOperationException("Not connected to Team Foundation Server " + this.tfsUri + ".");
-
             string[] paths = directory.GetFiles(searchPattern, searchOption).Select(file => file.FullName).ToArray();
             if (paths.Length > 0)
             {

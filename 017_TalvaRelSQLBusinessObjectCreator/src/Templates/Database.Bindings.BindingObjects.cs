@@ -45,11 +45,6 @@ namespace Database.Bindings
             this.itemType = itemType;
         }
 
-        public Type ItemType
-        {
-            get { return this.itemType; }
-        }
-
         public PropertyDescriptorCollection GetItemProperties(PropertyDescriptor[] listAccessors)
         {
             return Binder.GetColumnProperties(this.itemType);

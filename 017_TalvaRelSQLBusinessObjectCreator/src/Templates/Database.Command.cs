@@ -18,7 +18,6 @@ namespace Database
     {
         private Connection connection;
         private bool ownsConnection;
-        private int commandTimeout = 30;
 
         public Command() : this(new Connection()) { this.ownsConnection = true; }
 
@@ -31,30 +30,12 @@ namespace Database
 
         public Command(SqlConnection sqlConnection) : this(new Connection(sqlConnection)) { this.ownsConnection = true; }
 
-        /// <summary>
-        /// Gets the connection the commands run on.
-        /// </summary>
-        public Connection Connection
-        {
-            get { return this.connection; }
-        }
-
-        /// <summary>
-        /// Gets or Sets the command timeout in seconds.
-        /// </summary>
-        public int CommandTimeout
-        {
-            get { return this.commandTimeout; }
-            set { this.commandTimeout = value; }
-        }
-
         private SqlCommand CreateCommand(string commandText, CommandType commandType, SqlParameter[] parameters)
         {
             this.connection.Open();
             SqlCommand sqlCommand = this.connection.SqlConnection.CreateCommand();
             sqlCommand.CommandText = commandText;
             sqlCommand.CommandType = commandType;
-            sqlCommand.CommandTimeout = this.commandTimeout;
             if (parameters != null)
             {
                 foreach (SqlParameter parameter in parameters)
@@ -119,11 +100,6 @@ namespace Database
             using (SqlDataAdapter sqlDataAdapter = new SqlDataAdapter(sqlCommand))
                 sqlDataAdapter.Fill(dataTable);
             return dataTable;
-        }
-
-        public DataSet ExecuteDataSet(string commandText, SqlParameter[] parameters)
-        {
-            return this.ExecuteDataSet(commandText, CommandType.Text, parameters);
         }
 
         public DataSet ExecuteDataSet(string commandText, CommandType commandType, SqlParameter[] parameters)

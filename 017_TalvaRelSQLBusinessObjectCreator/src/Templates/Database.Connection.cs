@@ -65,15 +65,6 @@ namespace Database
                 this.sqlConnection.Open();
         }
 
-        /// <summary>
-        /// Closes the connection unless it is closed already.
-        /// </summary>
-        public void Close()
-        {
-            if (this.sqlConnection.State != ConnectionState.Closed)
-                this.sqlConnection.Close();
-        }
-
         public void Dispose()
         {
             if (this.sqlConnection != null)

@@ -3,7 +3,7 @@ using System;
 namespace Database
 {
     /// <summary>
-    /// Conversions between .NET values and database values.
+    /// Conversion of .NET values to database values.
     /// </summary>
     internal static class Extensions
     {
@@ -13,16 +13,6 @@ namespace Database
         public static object ToDbValue(this object value)
         {
             return value ?? DBNull.Value;
-        }
-
-        /// <summary>
-        /// Returns the default of T for null or DBNull.Value, otherwise the value as T.
-        /// </summary>
-        public static T FromDbValue<T>(this object value)
-        {
-            if (value == null || value == DBNull.Value)
-                return default(T);
-            return (T)value;
         }
     }
 }

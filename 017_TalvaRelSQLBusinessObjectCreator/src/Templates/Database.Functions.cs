@@ -14,8 +14,6 @@ namespace Database
 
         public Functions() { this.command = new Command(); }
 
-        public Functions(Command command) { this.command = command; }
-
         /// <summary>
         /// Raised before a function runs.
         /// </summary>

@@ -14,8 +14,6 @@ namespace Database
 
         public Procedures() { this.command = new Command(); }
 
-        public Procedures(Command command) { this.command = command; }
-
         /// <summary>
         /// Raised before a procedure runs.
         /// </summary>
