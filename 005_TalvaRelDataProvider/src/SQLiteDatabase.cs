@@ -691,7 +691,7 @@ namespace TalvaRel.Data.Provider
             foreach (DataRow r in table.Select(string.Empty, "ORDINAL_POSITION"))
             {
                 int ordinalPosition = System.Convert.ToInt32(r["ORDINAL_POSITION"].ToString());
-                string columnName = r["COLUMN_NAME"].ToString();
+                string columnName = r["VIEW_COLUMN_NAME"].ToString();
                 // The ViewColumns collection has no DESCRIPTION column.
                 string description = table.Columns.Contains("DESCRIPTION") ? r["DESCRIPTION"].ToString() : null;
                 var sqlDataType = GetSqlDbType(r["DATA_TYPE"].ToString());

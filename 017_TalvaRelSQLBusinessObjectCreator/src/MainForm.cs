@@ -42,6 +42,13 @@ namespace TalvaRel.SQLBusinessObjectCreator
             // The InitializeComponent() call is required for Windows Forms designer support.
             //
             this.InitializeComponent();
+
+            // Mono sizes an auto-sized ToolStripTextBox to its text (no width when empty); a
+            // minimum width keeps the designer's 300 px there.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                this.txtNamespace.Control.MinimumSize = new Size(300, 0);
+            }
             
             this.Text = this.Text + " v." + Application.ProductVersion;
             var applicationWorkingArea = Screen.PrimaryScreen.WorkingArea;
@@ -244,7 +251,8 @@ namespace TalvaRel.SQLBusinessObjectCreator
 
             // If we do not have a connection string specified, or we do not want to use the one from the project config, we do not yet have a database object.
             // when connecting we will need to get one and perform the connection. 
-            if (String.IsNullOrEmpty(Context.ProjectConfig?.ConnectionString))
+            // A saved string of another provider (SQLite) is asked for again.
+            if (String.IsNullOrEmpty(Context.ProjectConfig?.ConnectionString) || !IsSqlConnectionString(Context.ProjectConfig.ConnectionString))
             {
                 // If this dialog is cancelled, no connection is made and the current database is
                 // left unchanged.
@@ -268,6 +276,23 @@ namespace TalvaRel.SQLBusinessObjectCreator
             else
             {
                 this.ConnectToDatabase(new SqlDatabase(Context.ProjectConfig.ConnectionString));
+            }
+        }
+
+        /// <summary>
+        /// A saved connection string is reopened through SqlDatabase, so only one that SQL Server's
+        /// keywords accept is used as it is; the keywords of other providers are refused.
+        /// </summary>
+        private static bool IsSqlConnectionString(string connectionString)
+        {
+            try
+            {
+                new System.Data.SqlClient.SqlConnectionStringBuilder(connectionString);
+                return true;
+            }
+            catch (ArgumentException)
+            {
+                return false;
             }
         }
 

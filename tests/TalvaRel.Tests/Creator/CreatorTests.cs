@@ -205,6 +205,39 @@ namespace TalvaRel.Tests.Creator
             }
         }
 
+        [Fact]
+        public void Connect_ReopensASavedSqliteProjectAndAsksForTheConnection()
+        {
+            using (var host = new CreatorHost())
+            {
+                var project = Directory.CreateDirectory(Path.Combine(host.Folder.FullName, "out", "Acme.Database"));
+                File.WriteAllText(Path.Combine(project.FullName, "Project.sbocc"), "{\"Namespace\":\"Acme\",\"ConnectionStringName\":\"Shop\",\"ConnectionString\":\"Data Source=" + host.DatabaseFile.FullName + ";Pooling=true;FailIfMissing=true;\"}");
+                bool asked = false;
+                host.Answer = dialog =>
+                {
+                    if (dialog is ProjectSelectionForm)
+                    {
+                        CreatorHost.Call(dialog, "buttonOK_Click", null, EventArgs.Empty);
+                        return true;
+                    }
+                    if (dialog is TalvaRel.Windows.Forms.Data.ConnectionForm)
+                    {
+                        asked = true;
+                        SetDatabase(dialog, new TalvaRel.Data.Provider.SQLiteDatabase(host.DatabaseFile));
+                        dialog.DialogResult = DialogResult.OK;
+                        return true;
+                    }
+                    return false;
+                };
+                host.Form.Show();
+                Assert.True(host.WaitFor(() => host.Get<ToolStripButton>("btnGenerate").Enabled, 20), string.Join("\n", host.Dialogs));
+                Assert.True(asked);
+                var nameSpace = host.Get<ToolStripTextBox>("txtNamespace");
+                Assert.Equal("Acme", nameSpace.Text);
+                Assert.Equal(300, nameSpace.Bounds.Width);
+            }
+        }
+
         /// <summary>
         /// Puts the connection into the dialog as choosing it there would.
         /// </summary>

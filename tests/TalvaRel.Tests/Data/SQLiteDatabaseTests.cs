@@ -20,7 +20,7 @@ namespace TalvaRel.Tests.Data
             "create table Customer (Id integer not null primary key, Name varchar(50) not null, Note text null);\n" +
             "create table Orders (Id integer not null, Line integer not null, CustomerId integer not null references Customer(Id), primary key (Id, Line));\n" +
             "create unique index IX_Customer_Name on Customer (Name, Note);\n" +
-            "create view CustomerNames as select Id, Name from Customer;\n" +
+            "create view CustomerNames as select Id, Name as CustomerName, Id * 2 as Twice from Customer;\n" +
             "insert into Customer values (1, 'Ann', null); insert into Customer values (2, 'Bob', 'x');";
 
         private SQLiteDatabase Create(string name, bool withScript = true)
@@ -87,7 +87,7 @@ namespace TalvaRel.Tests.Data
                 Assert.Equal(new[] { "Id", "Name", "Note" }, columns.Select(c => c.Name).ToArray());
                 Assert.False(columns.Find("NAME").IsNullable);
                 Assert.True(columns.Find("note").IsNullable);
-                Assert.Equal(2, db.GetViewColumns("", "CustomerNames").Count);
+                Assert.Equal(new[] { "Id", "CustomerName", "Twice" }, db.GetViewColumns("", "CustomerNames").Select(c => c.Name).ToArray());
 
                 var keys = db.GetTablePrimaryKeys("", "Orders");
                 Assert.Equal("[Id], [Line]", keys.Single().ColumnNames);
@@ -119,7 +119,7 @@ namespace TalvaRel.Tests.Data
                 Assert.Equal("[Id], [Line]", orders.PrimaryKeys.Single().ColumnNames);
                 var customer = schema.Tables.Single(t => t.Name == "Customer");
                 Assert.Same(customer.Columns.Find("Id"), customer.IdentityColumn);
-                Assert.Equal(2, schema.Views.Single().Columns.Count);
+                Assert.Equal(3, schema.Views.Single().Columns.Count);
 
                 var serializer = new XmlSerializer(typeof(DatabaseSchema));
                 var writer = new StringWriter();
