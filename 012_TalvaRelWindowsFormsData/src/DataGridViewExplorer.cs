@@ -366,6 +366,7 @@ namespace TalvaRel.Windows.Forms.Data
             dataGridView.ExportStarted += this.dataGridView_ExportStarted;
             dataGridView.ExportProgressChanged += this.dataGridView_ExportProgressChanged;
             dataGridView.ExportCompleted += this.dataGridView_ExportCompleted;
+            dataGridView.DataBindingComplete += this.dataGridView_DataBindingComplete;
 
             dataGridView.DataSource = table;
 
@@ -373,9 +374,19 @@ namespace TalvaRel.Windows.Forms.Data
             TabStripItem tabStripItem = new TabStripItem(table.TableName, dataGridView);
             tabStripItem.AllowClose = false;
             this.tabStripResults.TabStrips.Add(tabStripItem);
-            // Set once the grid is bound and shown, when its columns exist, so that every column
-            // header gets its data filter drop-down.
+            // Set once the grid is bound, when its columns exist, so that every column header gets
+            // its data filter drop-down. Mono binds a grid not yet on screen (a later tab, a hidden
+            // pane) only when it gets its handle; DataBindingComplete then applies it again.
             dataGridView.AllowUserToFilterData = true;
+        }
+
+        /// <summary>
+        /// Applies the grid's filter setting, as the user left it, to the columns a binding made.
+        /// </summary>
+        private void dataGridView_DataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
+        {
+            TalvaRel.Windows.Forms.DataGridView dataGridView = (TalvaRel.Windows.Forms.DataGridView)sender;
+            dataGridView.AllowUserToFilterData = dataGridView.AllowUserToFilterData;
         }
 
         private void ClearResults()
@@ -392,6 +403,7 @@ namespace TalvaRel.Windows.Forms.Data
                         dataGridView.ExportStarted -= this.dataGridView_ExportStarted;
                         dataGridView.ExportProgressChanged -= this.dataGridView_ExportProgressChanged;
                         dataGridView.ExportCompleted -= this.dataGridView_ExportCompleted;
+                        dataGridView.DataBindingComplete -= this.dataGridView_DataBindingComplete;
                         DataTable table = dataGridView.DataSource as DataTable;
                         dataGridView.DataSource = null;
                         if (table != null)

@@ -120,5 +120,21 @@ namespace TalvaRel.Tests.Explorer
             Assert.Contains("Message:Execution aborted by the user.", events);
             Assert.DoesNotContain(events, e => e.StartsWith("Error:"));
         }
+
+        [Fact] // Issue 13.6: every result grid gets its filter drop-downs, also a tab first shown after the run
+        public void EveryResultGridHasFilterHeaders()
+        {
+            Run("select Name, City from Customers; select City from Customers;");
+
+            TalvaRel.Windows.Forms.TabStripControl tabs = (TalvaRel.Windows.Forms.TabStripControl)explorer.Controls[0];
+            for (int i = 0; i < tabs.TabStripCount; i++)
+            {
+                tabs.SelectedIndex = i;
+                Application.DoEvents();
+                Assert.NotEmpty(explorer.SelectedDataGridView.Columns);
+                foreach (DataGridViewColumn column in explorer.SelectedDataGridView.Columns)
+                    Assert.IsType<TalvaRel.Windows.Forms.DataGridViewUtils.DataGridViewDataFilterColumnHeaderCell>(column.HeaderCell);
+            }
+        }
     }
 }
