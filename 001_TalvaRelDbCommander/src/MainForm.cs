@@ -33,6 +33,12 @@ namespace TalvaRel.DbCommander
         public MainForm(string[] args)
         {
             InitializeComponent();
+            // Mono's NotifyIcon does not add itself to the container it is given; added here, the
+            // tray icon is disposed with the form on the UI thread, not hidden by its finalizer.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                this.components.Add(this.trayIcon);
+            }
 
             this.args = args;
 

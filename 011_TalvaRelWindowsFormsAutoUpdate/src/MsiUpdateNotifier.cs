@@ -7,6 +7,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -251,6 +252,9 @@ namespace TalvaRel.Windows.Forms.AutoUpdate
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MsiUpdateNotifier));
             this.tmrUpdatePooler = new System.Windows.Forms.Timer(this.components);
             this.notifyIcon = new System.Windows.Forms.NotifyIcon(this.components);
+            // Mono's NotifyIcon does not add itself to the container it is given; added here, it is
+            // disposed with this component on the UI thread, not hidden by its finalizer.
+            if (Type.GetType("Mono.Runtime") != null) { this.components.Add(this.notifyIcon); }
             this.bgwDownloadUpdate = new System.ComponentModel.BackgroundWorker();
 
             this.tmrUpdatePooler.Interval = 1800000;
@@ -406,9 +410,14 @@ namespace TalvaRel.Windows.Forms.AutoUpdate
             // Parent to be set, otherwise Invoke throws.
             this.Invoke(new MethodInvoker(() =>
             {
+                // Mono shows the balloon as a window that takes the keyboard focus, and a click
+                // into the form does not take it back; so the control that had it gets it back.
+                Control focused = Type.GetType("Mono.Runtime") != null ? Application.OpenForms.Cast<Control>().FirstOrDefault(f => f.ContainsFocus) : null;
+                while (focused != null && !focused.Focused) { focused = focused.Controls.Cast<Control>().FirstOrDefault(c => c.ContainsFocus); }
                 this.notifyIcon.Visible = true;
                 this.notifyIcon.Text = this.title;
                 this.notifyIcon.ShowBalloonTip(MsiUpdateNotifier.balloonTipTimeout, this.title, this.message, this.messageIcon);
+                if (focused != null) { focused.Focus(); }
             }));
         }
         /// <summary>

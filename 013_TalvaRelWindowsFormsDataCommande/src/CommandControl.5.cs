@@ -238,7 +238,8 @@ namespace TalvaRel.Windows.Forms.Data.Commander
 			if (e.Data.GetDataPresent("FileNameW"))
 			{
 				string filename = null;
-				string[] files = (string[])e.Data.GetData("FileNameW");
+				// Windows gives the dropped path as an array of one, Mono as the string itself.
+				string[] files = e.Data.GetData("FileNameW") as string[] ?? new string[] { (string)e.Data.GetData("FileNameW") };
 
 				// Multiple dropped paths are joined with newlines into one string. That combined
 				// string then names a file only when exactly one path is dropped, so a multi-file
@@ -298,8 +299,8 @@ namespace TalvaRel.Windows.Forms.Data.Commander
 
 		private void txtCommand_DragEnter(object sender, System.Windows.Forms.DragEventArgs e)
 		{
-			// Plain string drags are accepted here so the textbox can take them, but only file
-			// drops are handled by this control's DragDrop handler.
+			// Plain string drags are accepted here so the textbox can take them. Mono's textbox
+			// does not take them by itself, so there the DragDrop handler inserts them.
 			e.Effect = (e.Data.GetDataPresent("FileNameW") || e.Data.GetDataPresent(typeof(string))) ? DragDropEffects.Copy : DragDropEffects.None;
 		}
 
@@ -308,6 +309,13 @@ namespace TalvaRel.Windows.Forms.Data.Commander
 			if (e.Data.GetDataPresent("FileNameW"))
 			{
 				commandTextToolStrip_DragDrop(sender, e);
+			}
+			else if (Type.GetType("Mono.Runtime") != null && e.Data.GetDataPresent(typeof(string)))
+			{
+				// The text goes in at the drop point; a selection elsewhere is kept, not replaced.
+				txtCommand.SelectionStart = txtCommand.GetCharIndexFromPosition(txtCommand.PointToClient(new System.Drawing.Point(e.X, e.Y)));
+				txtCommand.SelectionLength = 0;
+				InsertCommandText((string)e.Data.GetData(typeof(string)));
 			}
 		}
 

@@ -308,6 +308,10 @@ namespace TalvaRel.Windows.Forms.Data.Commander
       this.HandleCreated += new EventHandler(this.CommandControl_HandleCreated);
       this.HandleDestroyed += new EventHandler(this.CommandControl_HandleDestroyed);
 
+      // Mono's textbox gets no drag events unless it allows drops (the Windows one takes drops
+      // through EnableAutoDragDrop).
+      if (Type.GetType("Mono.Runtime") != null)
+        this.txtCommand.AllowDrop = true;
       this.txtCommand.DragEnter += new DragEventHandler(this.txtCommand_DragEnter);
       this.txtCommand.DragDrop += new DragEventHandler(this.txtCommand_DragDrop);
       this.txtCommand.AutoCompleteRequest += this.txtCommand_AutoCompleteRequest;

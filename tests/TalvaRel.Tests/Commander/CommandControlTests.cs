@@ -134,6 +134,37 @@ namespace TalvaRel.Tests.Commander
             Assert.Equal("select * from Orders;", control.CommandText.TrimEnd());
         }
 
+        [Fact] // Mono: a name dragged from the browser goes into the editor at the drop point; a dropped script opens
+        public void DropsOnTheEditor()
+        {
+            CommandControl control = OpenControl();
+            var txtCommand = Field<TalvaRel.Windows.Forms.Win32.SyntaxingTextbox.SyntaxingTextbox>(control, "txtCommand");
+            Action<IDataObject, System.Drawing.Point> drop = (data, point) =>
+            {
+                // Raised as the drag-and-drop loop raises them, with the drop point on the screen.
+                point = txtCommand.PointToScreen(point);
+                DragEventArgs e = new DragEventArgs(data, 0, point.X, point.Y, DragDropEffects.Copy | DragDropEffects.Move, DragDropEffects.None);
+                Call(txtCommand, "OnDragEnter", e);
+                Assert.Equal(DragDropEffects.Copy, e.Effect);
+                Call(txtCommand, "OnDragDrop", e);
+            };
+            Assert.True(txtCommand.AllowDrop);
+
+            // The browser drags a table's name once the editor holds text.
+            control.CommandText = "select * from ;";
+            drop(new DataObject("[Orders]"), txtCommand.GetPositionFromCharIndex(14));
+            Assert.Equal("select * from [Orders];", control.CommandText);
+
+            // A file dropped from outside, named as Mono's drop names it (a path, not an array).
+            FileInfo script = new FileInfo(Path.Combine(dir.FullName, "dropped.sql"));
+            File.WriteAllText(script.FullName, "select Name from Customers;");
+            DataObject file = new DataObject();
+            file.SetData("FileNameW", script.FullName);
+            drop(file, System.Drawing.Point.Empty);
+            Assert.Equal("select Name from Customers;", control.CommandText);
+            Assert.Equal(script.FullName, control.CommandFile.FullName);
+        }
+
         [Fact] // J24-J27: save, new, open and the recently used list
         public void SaveNewOpenAndRecentlyUsed()
         {

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using TalvaRel.Data;
 using TalvaRel.DbCommander;
 using TalvaRel.Windows.Forms;
+using TalvaRel.Windows.Forms.AutoUpdate;
 using TalvaRel.Windows.Forms.Data;
 using TalvaRel.Windows.Forms.Data.Commander;
 using Xunit;
@@ -80,6 +81,36 @@ namespace TalvaRel.Tests.Commander
                     Call(form, "commandControl_ConnectionChange", Control(form, 0), new CommandControl.DatabaseEventArgs(other));
                     Assert.StartsWith("other", tabs.TabStrips[0].Caption);
                 }
+            });
+        }
+
+        [Fact] // Mono: the update balloon leaves the keyboard focus in the editor, so typing goes on there
+        public void UpdateBalloonLeavesFocusInEditor()
+        {
+            OnUiThread(() =>
+            {
+                MainForm form = Start();
+                System.Windows.Forms.Control editor = Field<System.Windows.Forms.Control>(Control(form, 0), "txtCommand");
+                editor.Focus();
+                Assert.True(Pump(() => editor.Focused));
+
+                Call(Field<MsiUpdateNotifier>(form, "msiUpdateNotifier"), "ShowBalloonTip", "No update", ToolTipIcon.Error);
+                Pump(() => false, 300);
+                Assert.True(editor.Focused);
+            });
+        }
+
+        [Fact] // Mono: disposing the window disposes both tray icons on the UI thread, leaving none to a finalizer
+        public void DisposingTheWindowDisposesItsTrayIcons()
+        {
+            OnUiThread(() =>
+            {
+                MainForm form = Start();
+                int disposed = 0;
+                Field<NotifyIcon>(form, "trayIcon").Disposed += (s, e) => disposed++;
+                Field<NotifyIcon>(Field<MsiUpdateNotifier>(form, "msiUpdateNotifier"), "notifyIcon").Disposed += (s, e) => disposed++;
+                form.Dispose();
+                Assert.Equal(2, disposed);
             });
         }
 
