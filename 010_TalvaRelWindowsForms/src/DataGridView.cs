@@ -403,10 +403,12 @@ namespace TalvaRel.Windows.Forms
                 headerCell.ContextMenuStrip = new ContextMenuStrip(this.components);
             }
 
-            // The handler is removed before it is added, so calling this several times for the
-            // same header cell subscribes it only once.
+            // The handlers are removed before they are added, so calling this several times for
+            // the same header cell subscribes them only once.
             headerCell.ContextMenuStrip.Opening -= this.cmsHeaderCell_Opening;
             headerCell.ContextMenuStrip.Opening += this.cmsHeaderCell_Opening;
+            headerCell.ContextMenuStrip.ItemClicked -= this.cms_ItemClicked;
+            headerCell.ContextMenuStrip.ItemClicked += this.cms_ItemClicked;
         }
 
         protected override void OnColumnAdded(DataGridViewColumnEventArgs e)
@@ -575,6 +577,26 @@ namespace TalvaRel.Windows.Forms
             this.isBusySorting = false;
         }
 
+        protected override void WndProc(ref Message m)
+        {
+            // Mono opens only the grid's own ContextMenuStrip, never a cell's. On Mono a
+            // WM_CONTEXTMENU (screen point in LParam) over a column header opens the header
+            // cell's menu instead.
+            if (m.Msg == 0x007B && Type.GetType("Mono.Runtime") != null)
+            {
+                Point point = this.PointToClient(new Point((short)m.LParam.ToInt32(), (short)(m.LParam.ToInt32() >> 16)));
+                HitTestInfo hit = this.HitTest(point.X, point.Y);
+
+                if (hit.Type == DataGridViewHitTestType.ColumnHeader && this.Columns[hit.ColumnIndex].HeaderCell.ContextMenuStrip != null)
+                {
+                    this.Columns[hit.ColumnIndex].HeaderCell.ContextMenuStrip.Show(this, point);
+                    return;
+                }
+            }
+
+            base.WndProc(ref m);
+        }
+
         protected override void OnCellContentDoubleClick(DataGridViewCellEventArgs e)
         {
             // A row index of -1 is the header row, which falls through to the default handling.
@@ -589,6 +611,17 @@ namespace TalvaRel.Windows.Forms
             else
             {
                 base.OnCellContentDoubleClick(e);
+            }
+        }
+
+        protected override void OnCellDoubleClick(DataGridViewCellEventArgs e)
+        {
+            base.OnCellDoubleClick(e);
+
+            // Mono never raises CellContentDoubleClick, only CellDoubleClick.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                this.OnCellContentDoubleClick(e);
             }
         }
 
@@ -617,7 +650,9 @@ namespace TalvaRel.Windows.Forms
             {
                 if (!this.cmsHeaderCell.Items.Contains(this.tsmiShowHideColumns))
                 {
-                    this.cmsHeaderCell.Items.Add(this.tsmiShowHideColumns);
+                    // Inserted at the end rather than added: Mono's Add leaves an item taken
+                    // from another header's menu parented to that menu, so it is not shown.
+                    this.cmsHeaderCell.Items.Insert(this.cmsHeaderCell.Items.Count, this.tsmiShowHideColumns);
                 }
             }
             else if (this.cmsHeaderCell.Items.Contains(this.tsmiShowHideColumns))
@@ -1403,8 +1438,9 @@ namespace TalvaRel.Windows.Forms
 
             public override bool IsExportableColumn(DataGridViewColumn column)
             {
-                // Button and image columns hold no exportable data and are always skipped.
-                if (column is DataGridViewButtonColumn || column is DataGridViewImageColumn)
+                // Button and image columns hold no exportable data and are always skipped. The
+                // image-list and progress columns are image columns by their image cells.
+                if (column is DataGridViewButtonColumn || column is DataGridViewImageColumn || column.CellTemplate is DataGridViewImageCell)
                 {
                     return false;
                 }

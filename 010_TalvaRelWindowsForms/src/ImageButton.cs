@@ -17,7 +17,7 @@ namespace TalvaRel.Windows.Forms
     {
         private const int Border = 15;
 
-        private string text;
+        private string text = string.Empty;
         private Image img;
         private Rectangle src;
         private Rectangle dst;

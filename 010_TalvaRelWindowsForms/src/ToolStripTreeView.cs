@@ -119,6 +119,20 @@ namespace TalvaRel.Windows.Forms
 
         #region Methods
 
+        /// <summary>
+        /// Mono lays a drop-down's items out by their preferred size even with AutoSize off, and
+        /// the panel prefers no size; there the host keeps its own Size.
+        /// </summary>
+        public override Size GetPreferredSize(Size constrainingSize)
+        {
+            if (!this.AutoSize && Type.GetType("Mono.Runtime") != null)
+            {
+                return this.Size;
+            }
+
+            return base.GetPreferredSize(constrainingSize);
+        }
+
         public void BeginUpdate()
         {
             this.treeView.BeginUpdate();

@@ -34,9 +34,26 @@ namespace TalvaRel.Tests.Grid
             Pump();
         }
 
+        /// <summary>
+        /// A double click as Mono delivers it: the grid finds the cell under the mouse pointer.
+        /// </summary>
         public void DoubleClickCell(int column, int row)
         {
-            this.OnCellContentDoubleClick(new DataGridViewCellEventArgs(column, row));
+            System.Drawing.Rectangle cell = this.GetCellDisplayRectangle(column, row, false);
+            Cursor.Position = this.PointToScreen(new System.Drawing.Point(cell.X + (cell.Width / 2), cell.Y + (cell.Height / 2)));
+            this.OnDoubleClick(EventArgs.Empty);
+            Pump();
+        }
+
+        /// <summary>
+        /// The WM_CONTEXTMENU a right click over the column's header sends, with its screen point.
+        /// </summary>
+        public void RightClickHeader(int column)
+        {
+            System.Drawing.Rectangle header = this.GetCellDisplayRectangle(column, -1, false);
+            System.Drawing.Point point = this.PointToScreen(new System.Drawing.Point(header.X + (header.Width / 2), header.Y + (header.Height / 2)));
+            Message message = Message.Create(this.Handle, 0x007B, this.Handle, (IntPtr)((point.Y << 16) | point.X));
+            this.WndProc(ref message);
             Pump();
         }
 
@@ -158,6 +175,7 @@ namespace TalvaRel.Tests.Grid
                 Assert.True(host.Nodes.Cast<TreeNode>().All(n => n.Checked));
 
                 System.Windows.Forms.TreeView tree = (System.Windows.Forms.TreeView)host.Control.Controls[0];
+                Assert.True(tree.ClientRectangle.Contains(host.Nodes[2].Bounds), "the column tree is cut off");
                 UserToggle(tree, host.Nodes[1]);
                 Assert.False(grid.Columns["City"].Visible);
 
@@ -172,6 +190,29 @@ namespace TalvaRel.Tests.Grid
                 Assert.True(grid.Columns["Name"].Visible);
                 Assert.True(host.Nodes[0].Checked);
                 menu.Close();
+            }
+        }
+
+        [Fact]
+        public void RightClickHeaders_OpenTheirMenus_WhoseFindOpensQuickFind()
+        {
+            using (TestGrid grid = new TestGrid(TestGrid.People()))
+            {
+                grid.AllowUserToHideColumns = true;
+                grid.ContextMenuStrip = new ContextMenuStrip();
+                grid.ContextMenuStrip.Items.Add("Export to CSV...");
+                grid.RightClickHeader(0);
+                grid.Columns[0].HeaderCell.ContextMenuStrip.Close();
+                grid.RightClickHeader(1);
+                ContextMenuStrip menu = grid.Columns[1].HeaderCell.ContextMenuStrip;
+                Assert.True(menu.Visible);
+                Assert.False(grid.ContextMenuStrip.Visible);
+                // The items come over from the first header's menu, and all show.
+                Assert.True(menu.Items.Cast<ToolStripItem>().All(i => i.Visible));
+
+                UserClick(menu, menu.Items.OfType<ToolStripMenuItem>().First(i => i.Text == "Find"));
+                Assert.True(grid.Controls.OfType<QuickFind>().Single().Visible);
+                grid.ContextMenuStrip.Dispose();
             }
         }
 
@@ -264,21 +305,7 @@ namespace TalvaRel.Tests.Grid
 
                 bool completed = false;
                 grid.ExportCompleted += (s, e) => completed = true;
-                Timer answer = new Timer { Interval = 50 };
-                answer.Tick += (s, e) =>
-                {
-                    CsvExportOptionsForm options = Application.OpenForms.OfType<CsvExportOptionsForm>().FirstOrDefault();
-                    if (options != null)
-                    {
-                        answer.Stop();
-                        options.FileName = file;
-                        options.Delimiter = ";";
-                        options.TextQualifier = "\"";
-                        options.DataRowHeader = true;
-                        ((Button)options.AcceptButton).PerformClick();
-                    }
-                };
-                answer.Start();
+                Timer answer = AnswerCsvOptions(file, ";");
                 grid.Export(new Grid.DataGridViewCsvExporter(grid, true));
 
                 DateTime end = DateTime.Now.AddSeconds(20);
@@ -295,6 +322,51 @@ namespace TalvaRel.Tests.Grid
                     File.ReadAllLines(file));
                 File.Delete(file);
             }
+        }
+
+        [Fact]
+        public void ExportCsv_SkipsImageListAndProgressColumns()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "winb-export-" + Guid.NewGuid().ToString("N") + ".csv");
+
+            using (TestGrid grid = new TestGrid(TestGrid.People()))
+            {
+                grid.Columns.Add(new DataGridViewImageListColumn { DataPropertyName = "Name", ImageList = new ImageList() });
+                grid.Columns.Add(new DataGridViewProgressColumn { DataPropertyName = "Age" });
+                TestGrid.Pump();
+
+                // The exporter's own work, on this thread, so that a failure fails the test.
+                using (Timer answer = AnswerCsvOptions(file, ","))
+                {
+                    new Grid.DataGridViewCsvExporter(grid, true).Export();
+                }
+
+                Assert.Equal(new[] { "Name,City,Age", "Dora,Oslo,40", "Anna,Bern,30" }, File.ReadAllLines(file).Take(3));
+                File.Delete(file);
+            }
+        }
+
+        /// <summary>
+        /// Fills in and accepts the CSV options dialog once it opens.
+        /// </summary>
+        private static Timer AnswerCsvOptions(string file, string delimiter)
+        {
+            Timer answer = new Timer { Interval = 50 };
+            answer.Tick += (s, e) =>
+            {
+                CsvExportOptionsForm options = Application.OpenForms.OfType<CsvExportOptionsForm>().FirstOrDefault();
+                if (options != null)
+                {
+                    answer.Stop();
+                    options.FileName = file;
+                    options.Delimiter = delimiter;
+                    options.TextQualifier = "\"";
+                    options.DataRowHeader = true;
+                    ((Button)options.AcceptButton).PerformClick();
+                }
+            };
+            answer.Start();
+            return answer;
         }
 
         private static void Type(QuickFind quickFind, string text)
@@ -317,6 +389,20 @@ namespace TalvaRel.Tests.Grid
         {
             MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, node.Bounds.Left - 8, node.Bounds.Top + (node.Bounds.Height / 2), 0);
             typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(tree, new object[] { click });
+            TestGrid.Pump();
+        }
+
+        /// <summary>
+        /// Clicks the item with the mouse, so its strip reports the item clicked.
+        /// </summary>
+        private static void UserClick(ToolStrip strip, ToolStripItem item)
+        {
+            MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, item.Bounds.X + (item.Bounds.Width / 2), item.Bounds.Y + (item.Bounds.Height / 2), 0);
+            foreach (string name in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+            {
+                typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(strip, new object[] { click });
+            }
+
             TestGrid.Pump();
         }
 

@@ -203,6 +203,18 @@ namespace TalvaRel.Tests.WinForms
             }
         }
 
+        /// <summary>An image button without Text gets its window like any control.</summary>
+        [Fact]
+        public void ImageButtonWithoutText()
+        {
+            ImageButton button = new ImageButton();
+            Assert.Equal(string.Empty, button.Text);
+            using (Ui.Host(button))
+            {
+                Assert.True(button.IsHandleCreated);
+            }
+        }
+
         /// <summary>A vertical layout swaps the size; rotated text is drawn upside down.</summary>
         [Fact]
         public void LabelRotates()
