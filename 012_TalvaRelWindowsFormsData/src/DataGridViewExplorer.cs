@@ -357,6 +357,7 @@ namespace TalvaRel.Windows.Forms.Data
             // Set before binding, so the header menus are built as the columns are added.
             dataGridView.AllowUserToHideColumns = true;
             dataGridView.AllowUserToQuickSearch = true;
+            dataGridView.AllowUserToDoubleClickForDetails = true;
             dataGridView.AllowUserToAddRows = false;
             dataGridView.AllowUserToDeleteRows = false;
             dataGridView.ReadOnly = true;

@@ -136,5 +136,22 @@ namespace TalvaRel.Tests.Explorer
                     Assert.IsType<TalvaRel.Windows.Forms.DataGridViewUtils.DataGridViewDataFilterColumnHeaderCell>(column.HeaderCell);
             }
         }
+
+        [Fact] // Issue 13.5: a double click on a result cell opens the row's details
+        public void DoubleClickOnResultOpensRowDetails()
+        {
+            Run("select Name, City from Customers order by Id;");
+
+            // Delivered as Mono delivers a double click: the grid finds the cell under the pointer.
+            System.Windows.Forms.DataGridView grid = explorer.SelectedDataGridView;
+            System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(0, 1, false);
+            Cursor.Position = grid.PointToScreen(new System.Drawing.Point(cell.X + cell.Width / 2, cell.Y + cell.Height / 2));
+            typeof(Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(grid, new object[] { EventArgs.Empty });
+
+            Assert.True(Pump(() => Application.OpenForms.Count > 1));
+            Form details = Application.OpenForms[Application.OpenForms.Count - 1];
+            Assert.IsType<TalvaRel.Windows.Forms.RowDetailsForm>(details);
+            details.Close();
+        }
     }
 }
