@@ -595,6 +595,23 @@ namespace TalvaRel.Windows.Forms.Data.Commander
 					break;
 			}
 		}
+		protected override void WndProc(ref Message m)
+		{
+			// Mono passes the focus that comes back to this control (the window activated again, a
+			// balloon closed) on to the active SplitContainer itself, after it cleared the controls
+			// active inside it; there the innermost active control, or else the editor, takes it.
+			if (m.Msg == 0x0007 && Type.GetType("Mono.Runtime") != null)
+			{
+				Control active = this.ActiveControl;
+				while (active is ContainerControl && ((ContainerControl)active).ActiveControl != null)
+					active = ((ContainerControl)active).ActiveControl;
+				if (active == null || active is ContainerControl)
+					active = txtCommand;
+				if (active.Focus())
+					return;
+			}
+			base.WndProc(ref m);
+		}
 		#endregion
 
 		#region "Public" Methods

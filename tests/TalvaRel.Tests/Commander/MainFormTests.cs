@@ -84,7 +84,7 @@ namespace TalvaRel.Tests.Commander
             });
         }
 
-        [Fact] // Mono: the update balloon leaves the keyboard focus in the editor, so typing goes on there
+        [Fact] // Mono: the update balloon and the window's activation leave the keyboard focus in the editor, so typing goes on there
         public void UpdateBalloonLeavesFocusInEditor()
         {
             OnUiThread(() =>
@@ -96,6 +96,10 @@ namespace TalvaRel.Tests.Commander
 
                 Call(Field<MsiUpdateNotifier>(form, "msiUpdateNotifier"), "ShowBalloonTip", "No update", ToolTipIcon.Error);
                 Pump(() => false, 300);
+                Assert.True(editor.Focused);
+
+                // The window activated again (or the balloon closed) selects the tab's control anew.
+                form.ActiveControl = Control(form, 0);
                 Assert.True(editor.Focused);
             });
         }
