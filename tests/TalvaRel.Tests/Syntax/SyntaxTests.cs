@@ -124,6 +124,16 @@ namespace TalvaRel.Tests.Syntax
         }
 
         [Fact]
+        public void TypedTextAfterAKeywordIsNoKeyword()
+        {
+            box.Type("select xyz from t");
+            AssertColour(Color.Blue, ColourOf(box, "select"));
+            AssertColour(box.ForeColor, ColourOf(box, " xyz "));
+            AssertColour(Color.Blue, ColourOf(box, "from"));
+            AssertColour(box.ForeColor, ColourOf(box, " t"));
+        }
+
+        [Fact]
         public void AutoCompleteFiltersOnTheTypedPrefixAndTakesRequestedNames()
         {
             ListBox list = box.Controls.OfType<ListBox>().Single();

@@ -435,6 +435,10 @@ namespace TalvaRel.Windows.Forms.Win32.SyntaxingTextbox
                 }
             }
 
+            // Under Mono, text typed at the end of a line goes into the format before the last
+            // character's, which then takes that colour: the character before new text is coloured again.
+            if (!nativeWindows && prefix > 0) this.colouredSyntax[prefix - 1] = -2;
+
             int i = 0;
             while (i < text.Length)
             {
