@@ -577,6 +577,18 @@ namespace TalvaRel.Windows.Forms
             this.isBusySorting = false;
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            // Nothing else disposes the column tree under Mono, and Mono's finalizer of a tool strip
+            // host touches the hosted control's window from the finalizer thread.
+            if (disposing && Type.GetType("Mono.Runtime") != null)
+            {
+                this.tstvColumnFilter.Dispose();
+            }
+
+            base.Dispose(disposing);
+        }
+
         protected override void WndProc(ref Message m)
         {
             // Mono opens only the grid's own ContextMenuStrip, never a cell's. On Mono a

@@ -190,6 +190,10 @@ namespace TalvaRel.Tests.Grid
                 Assert.True(grid.Columns["Name"].Visible);
                 Assert.True(host.Nodes[0].Checked);
                 menu.Close();
+
+                // The tree goes with the grid, so no finalizer is left to dispose it.
+                grid.Dispose();
+                Assert.True(host.IsDisposed);
             }
         }
 
