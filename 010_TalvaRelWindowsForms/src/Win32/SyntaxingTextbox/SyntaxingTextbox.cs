@@ -746,6 +746,11 @@ namespace TalvaRel.Windows.Forms.Win32.SyntaxingTextbox
                 }
             }
 
+            // Under Mono the caret can lag behind the formats after arrow keys, and a line split there
+            // breaks the box's layout; the caret is placed again first.
+            if (keyData == Keys.Enter && !nativeWindows && this.SelectionLength == 0)
+                this.Select(this.SelectionStart, 0);
+
             // The rich edit control's own undo would also undo the colouring.
             if (keyData == (Keys.Control | Keys.Z))
             {
