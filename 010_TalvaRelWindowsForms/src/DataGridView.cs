@@ -646,6 +646,14 @@ namespace TalvaRel.Windows.Forms
             this.ValidateDataFilter();
         }
 
+        protected override void OnDataBindingComplete(DataGridViewBindingCompleteEventArgs e)
+        {
+            base.OnDataBindingComplete(e);
+            // Mono binds a grid that is not yet on screen (a later tab, a hidden pane) only when it
+            // gets its handle, and makes its columns then; their filter cells are built here.
+            this.ValidateDataFilter();
+        }
+
         private void cmsHeaderCell_Opening(object sender, CancelEventArgs e)
         {
             // A ToolStripItem can belong to only one strip at a time. Each header cell has its own

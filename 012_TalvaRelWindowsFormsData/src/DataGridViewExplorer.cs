@@ -367,7 +367,6 @@ namespace TalvaRel.Windows.Forms.Data
             dataGridView.ExportStarted += this.dataGridView_ExportStarted;
             dataGridView.ExportProgressChanged += this.dataGridView_ExportProgressChanged;
             dataGridView.ExportCompleted += this.dataGridView_ExportCompleted;
-            dataGridView.DataBindingComplete += this.dataGridView_DataBindingComplete;
 
             dataGridView.DataSource = table;
 
@@ -376,18 +375,8 @@ namespace TalvaRel.Windows.Forms.Data
             tabStripItem.AllowClose = false;
             this.tabStripResults.TabStrips.Add(tabStripItem);
             // Set once the grid is bound, when its columns exist, so that every column header gets
-            // its data filter drop-down. Mono binds a grid not yet on screen (a later tab, a hidden
-            // pane) only when it gets its handle; DataBindingComplete then applies it again.
+            // its data filter drop-down (columns a later binding makes get it from the grid).
             dataGridView.AllowUserToFilterData = true;
-        }
-
-        /// <summary>
-        /// Applies the grid's filter setting, as the user left it, to the columns a binding made.
-        /// </summary>
-        private void dataGridView_DataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
-        {
-            TalvaRel.Windows.Forms.DataGridView dataGridView = (TalvaRel.Windows.Forms.DataGridView)sender;
-            dataGridView.AllowUserToFilterData = dataGridView.AllowUserToFilterData;
         }
 
         private void ClearResults()
@@ -404,7 +393,6 @@ namespace TalvaRel.Windows.Forms.Data
                         dataGridView.ExportStarted -= this.dataGridView_ExportStarted;
                         dataGridView.ExportProgressChanged -= this.dataGridView_ExportProgressChanged;
                         dataGridView.ExportCompleted -= this.dataGridView_ExportCompleted;
-                        dataGridView.DataBindingComplete -= this.dataGridView_DataBindingComplete;
                         DataTable table = dataGridView.DataSource as DataTable;
                         dataGridView.DataSource = null;
                         if (table != null)
