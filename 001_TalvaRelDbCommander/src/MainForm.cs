@@ -192,6 +192,7 @@ namespace TalvaRel.DbCommander
             catch (Exception exc)
             {
                 System.Windows.Forms.MessageBox.Show("Error occured while saving command text.\r\n" + exc.Message, tab.Text, MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                return DialogResult.Abort;
             }
             return DialogResult.OK;
         }
