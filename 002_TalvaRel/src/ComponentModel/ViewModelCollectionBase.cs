@@ -110,6 +110,14 @@ namespace TalvaRel.ComponentModel
 		/// </summary>
 		public new void Clear()
 		{
+			foreach (var item in InnerList)
+			{
+				if (item is INotifyPropertyChanged)
+				{
+					(item as INotifyPropertyChanged).PropertyChanged -= Item_PropertyChanged;
+				}
+			}
+
 			base.Clear();
 
 			// Index -1 with Reset tells binders to reread the whole list.
