@@ -299,7 +299,7 @@ namespace TalvaRel {
         }
 
         public static int GetTimeSpanInMonths(DateTime dateTimeStart, DateTime dateTimeEnd) {
-            return dateTimeStart.Month - dateTimeEnd.Month + 12 * (dateTimeStart.Year - dateTimeEnd.Year);
+            return dateTimeEnd.Month - dateTimeStart.Month + 12 * (dateTimeEnd.Year - dateTimeStart.Year);
         }
     }
 

@@ -59,6 +59,7 @@ namespace TalvaRel.Tests.Core
             Assert.Equal(1, DateTimeTools.GetWeekNumber(wed));
             Assert.Equal(53, DateTimeTools.GetWeekNumber(new DateTime(2021, 1, 1))); // belongs to 2020's last week
             Assert.Equal(new DateTime(2025, 1, 1), wed.StartOfDay());
+            Assert.Equal(3, new DateTime(2024, 11, 30).TimeSpanInMonths(new DateTime(2025, 2, 1)));
         }
 
         [Fact]
