@@ -142,7 +142,7 @@ namespace TalvaRel {
 								else if (operatingSystem.Version.Minor == 1)
 									return Environment.KnownOperatingSystem.WindowsXP;
 								else if (operatingSystem.Version.Minor == 2)
-									return Environment.KnownOperatingSystem.WindowsXP;
+									return Environment.KnownOperatingSystem.Windows2003;
 								break;
 							case 6:
 								// Minor 0 and 1 are named; 2 and up reach Windows7Above. Majors
