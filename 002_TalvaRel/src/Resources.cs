@@ -155,16 +155,15 @@ namespace TalvaRel
 
         public static Image GetImage(string resourceName, Assembly assembly)
         {
-            using (Stream fs = assembly.GetManifestResourceStream(GetResourceFullname(resourceName, assembly)))
+            // The stream stays open: the image reads from it for as long as the image lives.
+            Stream fs = assembly.GetManifestResourceStream(GetResourceFullname(resourceName, assembly));
+            try
             {
-                try
-                {
-                    return Image.FromStream(fs);
-                }
-                catch
-                {
-                    throw new Exception("Resource '" + resourceName + "' could not be found in " + assembly.GetName().Name);
-                }
+                return Image.FromStream(fs);
+            }
+            catch
+            {
+                throw new Exception("Resource '" + resourceName + "' could not be found in " + assembly.GetName().Name);
             }
         } 
         #endregion
@@ -209,9 +208,9 @@ namespace TalvaRel
                 catch
                 {
                 }
-                // FileMode.Create creates the file, or truncates it to zero length if it already
-                // exists.
-                using (FileStream fs = new FileStream(outPutFile.FullName, FileMode.Create))
+                // With overwrite, FileMode.Create creates the file or truncates it to zero length;
+                // otherwise FileMode.CreateNew fails if the file already exists.
+                using (FileStream fs = new FileStream(outPutFile.FullName, overwrite ? FileMode.Create : FileMode.CreateNew))
                 {
                     Stream str = GetStream(resourceName, assembly);
                     // The resource is copied in chunks of 32 KB, which is 32,768 bytes.
