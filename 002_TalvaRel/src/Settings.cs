@@ -672,10 +672,13 @@ namespace TalvaRel
 		{
 			try
 			{
-				if (list.ContainsKey(key))
-					return list[key].ToString();
+				lock (objLock)
+				{
+					if (list.ContainsKey(key))
+						return list[key].ToString();
 
-				return string.Empty;
+					return string.Empty;
+				}
 			}
 			catch
 			{
@@ -689,26 +692,29 @@ namespace TalvaRel
 		/// </summary>
 		public bool Set(string key, string value)
 		{
-			try
-			{
-				if (list.ContainsKey(key))
-					list[key] = value;
-				else
-					list.Add(key, value);
-			}
-			catch (Exception)
+			lock (objLock)
 			{
 				try
 				{
-					list.Add(key, value);
+					if (list.ContainsKey(key))
+						list[key] = value;
+					else
+						list.Add(key, value);
 				}
-				catch
+				catch (Exception)
 				{
-					return false;
+					try
+					{
+						list.Add(key, value);
+					}
+					catch
+					{
+						return false;
+					}
 				}
-			}
 
-			return true;
+				return true;
+			}
 		}
 
 		public override string ToString()
@@ -765,7 +771,13 @@ namespace TalvaRel
 				{
 					watchFileLoadRetries++;
 					Thread.Sleep(150);
-					Load();
+					try
+					{
+						Load();
+					}
+					catch (Exception)
+					{
+					}
 				}
 			}
 		}
