@@ -67,7 +67,11 @@ namespace TalvaRel.Data.Common
                         // Cells are compared with object.Equals. DBNull equals DBNull, but a boxed
                         // int 1 is not equal to a boxed long 1, so column types must match for
                         // values to compare equal.
-                        if (!tableA.Rows[rowCount][columnCount].Equals(tableB.Rows[rowCount][columnCount]))
+                        DataRowVersion versionA = tableA.Rows[rowCount].RowState == DataRowState.Deleted ? DataRowVersion.Original : DataRowVersion.Current;
+                        DataRowVersion versionB = tableB.Rows[rowCount].RowState == DataRowState.Deleted ? DataRowVersion.Original : DataRowVersion.Current;
+                        // A deleted row is read through its original version, and never equals a row
+                        // that is not deleted.
+                        if (versionA != versionB || !tableA.Rows[rowCount][columnCount, versionA].Equals(tableB.Rows[rowCount][columnCount, versionB]))
                         {
                             isDifferent = true;
                             // This break leaves only the column loop. The row loop keeps running,

@@ -58,6 +58,20 @@ namespace TalvaRel.Tests.Data
         }
 
         [Fact]
+        public void Equals_ReadsDeletedRowsThroughTheirOriginalValues()
+        {
+            Func<bool, TalvaRel.Data.Common.DataTable> table = deleteFirst =>
+            {
+                var t = Sample();
+                t.AcceptChanges();
+                if (deleteFirst) t.Rows[0].Delete();
+                return t;
+            };
+            Assert.True(table(true).Equals(table(true)));
+            Assert.False(table(true).Equals(table(false)));
+        }
+
+        [Fact]
         public void SelectDistinct_IgnoresCaseAndTreatsNullAsEmpty()
         {
             var table = Sample();
