@@ -238,7 +238,7 @@ namespace TalvaRel.Data.Database.Scripting {
 
                 // The owning column is found by name on either side, so the constraint stays
                 // linked even when the column exists in only one schema.
-                var cCol = table.Columns.FirstOrDefault(c => MatchName(c.Source?.Name, Source?.ColumnName) || MatchName(c.Target?.Name, Target?.ColumnName));
+                var cCol = table.Columns.FirstOrDefault(c => (Source != null && c.Source != null && MatchName(c.Source.Name, Source.ColumnName)) || (Target != null && c.Target != null && MatchName(c.Target.Name, Target.ColumnName)));
                 cCol.DefaultConstraintDependants.Add(this);
                 DependsOnColumns.Add(cCol);
             }
@@ -271,7 +271,7 @@ namespace TalvaRel.Data.Database.Scripting {
                 // The trailing "IsIdentityColumn=True" or "=False" entry overrides that property
                 // in the meta, so a column that gains or loses identity on either side compares as
                 // altered.
-                ObjectInfo<Column> GetColumnInfo(Column e, bool isSource) => GetInfo(e, null, e.Name, false, e.Name, "TableSchema", "TableName", "Name", "Ordinal", "HasDefaultValue", "DefaultValue", "IsIdentityColumn=" + (MatchName(e.Name, Source?.IdentityColumn?.Name) || MatchName(e.Name, Target?.IdentityColumn?.Name)));
+                ObjectInfo<Column> GetColumnInfo(Column e, bool isSource) => GetInfo(e, null, e.Name, false, e.Name, "TableSchema", "TableName", "Name", "Ordinal", "HasDefaultValue", "DefaultValue", "IsIdentityColumn=" + MatchName(e.Name, (isSource ? Source : Target)?.IdentityColumn?.Name));
 
                 void CompareDefaultConstraints() {
                     var comparison = CompareCollection(t => t.ColumnDefaultConstraints.Select(e => new DefaultConstraintState.State {
