@@ -100,6 +100,24 @@ namespace TalvaRel.Tests.DataScripting
         }
 
         [Fact]
+        public void CreateTableScript_BinaryLengthAndSmallMoney()
+        {
+            var t = NewTable("Blob");
+            Col(t, "Data", "Binary", "16", true);
+            Col(t, "Big", "Binary", "-1", true);
+            Col(t, "Price", "SmallMoney", null, false);
+
+            using (var generator = new SqlDatabaseScriptGenerator())
+            {
+                string script = generator.GetCreateTableScript(t, false);
+
+                Assert.Contains("[Data] binary(16) NULL", script);
+                Assert.Contains("[Big] varbinary(max) NULL", script);
+                Assert.Contains("[Price] smallmoney NOT NULL", script);
+            }
+        }
+
+        [Fact]
         public void CreateTableScript_CheckExistsAndServerVersion()
         {
             var t = Customer("max");

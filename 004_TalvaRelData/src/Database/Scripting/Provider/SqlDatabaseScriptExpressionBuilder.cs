@@ -139,7 +139,9 @@ namespace TalvaRel.Data.Database.Scripting.Provider
                     break;
 
                 case SqlDbType.Binary:
-                    dataType = "binary";
+                    // binary has no (max), so a longer binary is written as varbinary(max).
+                    string binaryLength = GetMaxBinaryLength(column.MaxCharLength);
+                    dataType = (binaryLength == "(max)" ? "varbinary" : "binary") + binaryLength;
                     break;
 
                 case SqlDbType.Bit:
@@ -214,7 +216,7 @@ namespace TalvaRel.Data.Database.Scripting.Provider
                     break;
 
                 case SqlDbType.SmallMoney:
-                    dataType = "decimal";
+                    dataType = "smallmoney";
                     break;
 
                 case SqlDbType.Structured:
