@@ -118,6 +118,27 @@ namespace TalvaRel.Tests.DataScripting
         }
 
         [Fact]
+        public void InsertDataScript_WritesDoublesWithADotUnderAnyCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var table = new DataTable("T");
+                table.Columns.Add("Rate", typeof(double));
+                table.Rows.Add(1.5);
+                using (var generator = new SqlDatabaseScriptGenerator())
+                {
+                    Assert.Contains("insert into [dbo].[T] (Rate) values (1.5)", generator.GetInsertTableDataScript(table, "dbo", "T", false));
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void CreateTableScript_CheckExistsAndServerVersion()
         {
             var t = Customer("max");

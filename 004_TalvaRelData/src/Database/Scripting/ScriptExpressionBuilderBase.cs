@@ -25,13 +25,13 @@ namespace TalvaRel.Data.Database.Scripting
             if (dataRow[columnIndex] == null || dataRow[columnIndex] == DBNull.Value || dataRow.IsNull(columnIndex))
                 return string.Format("null");
 
-            // Formatted with the current culture, so on some cultures a double gets a comma as its
-            // decimal mark.
+            // A double is formatted with the invariant culture, so its decimal mark is always a
+            // dot.
             if (dataTable.Columns[columnIndex].DataType == typeof(int))
                 return string.Format("{0}", dataRow[columnIndex]);
 
             if (dataTable.Columns[columnIndex].DataType == typeof(double))
-                return string.Format("{0}", dataRow[columnIndex]);
+                return string.Format(CultureInfo.InvariantCulture, "{0}", dataRow[columnIndex]);
 
             // Always uses ISO 8601 with milliseconds, e.g. '2020-01-31T13:05:09.123', so the value
             // reads the same under any language setting.
