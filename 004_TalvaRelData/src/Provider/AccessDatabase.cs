@@ -303,7 +303,7 @@ namespace TalvaRel.Data.Provider
                         // The ALTER is sent only when at least one column was missing.
                         if (isModified)
                         {
-                            this.ExecuteNonQuery(commandSQLStatement.ToString());
+                            this.ExecuteNonQuery(commandSQLStatement.ToString().TrimEnd('\r', '\n', ','));
                         }
 
                         iDatabase.Table.PrimaryKeyCollection currentPrimaryKeys = this.GetTablePrimaryKeys(table.Schema, table.Name);
@@ -315,7 +315,7 @@ namespace TalvaRel.Data.Provider
                         {
                             this.ExecuteNonQuery("ALTER TABLE [" + table.Name + "] DROP PRIMARY KEY (" + currentPrimaryKeys[0].ColumnNames + ")");
                         }
-                        if (primaryKey != null)
+                        if (primaryKey != null && (currentPrimaryKeys.Count == 0 || currentPrimaryKeys[0].ColumnNames != primaryKey.ColumnNames))
                         {
                             this.ExecuteNonQuery("ALTER TABLE [" + table.Name + "] ADD PRIMARY KEY (" + primaryKey.ColumnNames + ")");
                         }
@@ -323,15 +323,16 @@ namespace TalvaRel.Data.Provider
                         iDatabase.Table.IndexCollection currentIndexes = this.GetTableIndexes(table.Schema, table.Name);
                         for (int a = 0; a < currentIndexes.Count; a++)
                         {
-                            if (indexes.Find(delegate (iDatabase.Table.Index index) { return index.ColumnNames != currentIndexes[a].ColumnNames || index.isUnique != currentIndexes[a].isUnique || index.isPrimary != currentIndexes[a].isPrimary || index.isClustered != currentIndexes[a].isClustered || index.Ordinal != currentIndexes[a].Ordinal; }) == null)
+                            if (indexes.Find(delegate (iDatabase.Table.Index index) { return index.ColumnNames == currentIndexes[a].ColumnNames && index.isUnique == currentIndexes[a].isUnique && index.isPrimary == currentIndexes[a].isPrimary && index.isClustered == currentIndexes[a].isClustered && index.Ordinal == currentIndexes[a].Ordinal; }) == null)
                             {
                                 this.ExecuteNonQuery("DROP INDEX [" + currentIndexes[a].Name + "] ON [" + table.Name + "]");
                             }
                         }
+                        currentIndexes = this.GetTableIndexes(table.Schema, table.Name);
 
                         for (int a = 0; a < indexes.Count; a++)
                         {
-                            if (primaryKey == null || primaryKey.Name != indexes[a].Name)
+                            if ((primaryKey == null || primaryKey.Name != indexes[a].Name) && currentIndexes.Find(delegate (iDatabase.Table.Index currentIndex) { return currentIndex.Name == indexes[a].Name; }) == null)
                             {
                                 this.ExecuteNonQuery("CREATE " + (indexes[a].isUnique ? "UNIQUE " : string.Empty) + "INDEX [" + indexes[a].Name + "] ON [" + table.Name + "] (" + indexes[a].ColumnNames + ")");
                             }
