@@ -83,7 +83,7 @@ namespace TalvaRel.Data.Provider
                 }
                 commandText.Append(") VALUES (");
                 for (int i = 0; i < columns.Count; i++) {
-                    commandText.Append($"@p{(i + 1).ToString(paddingFormat)}");
+                    commandText.Append("?");
                     if (i < columns.Count - 1) {
                         commandText.Append(", ");
                     }
