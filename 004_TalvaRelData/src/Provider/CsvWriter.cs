@@ -41,7 +41,12 @@ namespace TalvaRel.Data.Provider
             }
             else
             {
-                return EscapeQuote(value.ToString(), textQualifier);
+                var text = value.ToString();
+
+                if (text.Contains(delimiter) || text.Contains(textQualifier) || text.Contains("\r") || text.Contains("\n"))
+                    return textQualifier + EscapeQuote(text, textQualifier) + textQualifier;
+
+                return EscapeQuote(text, textQualifier);
             }
         }
         private static string EscapeQuote(string value, string textQualifier)
@@ -138,9 +143,9 @@ namespace TalvaRel.Data.Provider
                 if (dbDataReader == null)
                     throw new NullReferenceException("DataReader was null.");
 
-                // Disposing the StreamWriter also closes the underlying stream, so Write can run
-                // only once per instance.
-                using (var writer = new StreamWriter(this.stream, this.encoding))
+                // Disposing the StreamWriter also closes a stream opened from a file name, so Write
+                // can run only once per such instance; a stream passed in by the caller is left open.
+                using (var writer = new StreamWriter(this.stream, this.encoding, 1024, string.IsNullOrEmpty(this.fileName)))
                 {
                     // recordCount is passed through only for progress reporting and does not limit
                     // how many rows are written.

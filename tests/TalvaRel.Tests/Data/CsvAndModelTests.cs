@@ -58,6 +58,28 @@ namespace TalvaRel.Tests.Data
         }
 
         [Fact]
+        public void WriteCsv_LeavesTheCallersStreamOpenAndQuotesNumbersHoldingTheDelimiter()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var table = new TalvaRel.Data.Common.DataTable("T");
+                table.Columns.Add("Price", typeof(decimal));
+                table.Rows.Add(1.5m);
+                var stream = new MemoryStream();
+                table.WriteCsv(stream);
+                stream.Position = 0;
+                string[] lines = new StreamReader(stream).ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                Assert.Equal(new[] { "Price", "\"1,5\"" }, lines);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void Equals_ReadsDeletedRowsThroughTheirOriginalValues()
         {
             Func<bool, TalvaRel.Data.Common.DataTable> table = deleteFirst =>
