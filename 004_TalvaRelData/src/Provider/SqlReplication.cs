@@ -158,8 +158,8 @@ namespace TalvaRel.Data.Provider
                         #endregion
 
                         #region Update Columns (Determine)
-                        // Key columns are left out of the SET list, so when every common column is
-                        // a key the update has an empty SET clause.
+                        // Key columns are left out of the SET list; when every common column is
+                        // a key they are set to their own values below.
                         if (!sourceTablePrimaryKeys.Contains(commonColumns[j].Name) && replicaWriteSql == null)
                         {
                             replicaUpdateColumns.Append(string.Format("{0}[{1}]=@p{2:00}", (replicaUpdateColumns.Length > 0 ? "," : ""), commonColumns[j].Name, j + 1));
@@ -174,6 +174,9 @@ namespace TalvaRel.Data.Provider
                     #endregion
 
                     #region replicaUpdateSql
+                    if (replicaWriteSql == null && replicaUpdateColumns.Length == 0)
+                        for (int j = 0; j < commonColumns.Count; j++)
+                            replicaUpdateColumns.Append(string.Format("{0}[{1}]=@p{2:00}", (replicaUpdateColumns.Length > 0 ? "," : ""), commonColumns[j].Name, j + 1));
                     if (replicaWriteSql == null)
                         replicaUpdateSql = string.Format(replicaUpdateSqlTemplate, replicaTableSchema, replicaTableName, replicaUpdateColumns, replicaUpdateWhere);
                     #endregion
