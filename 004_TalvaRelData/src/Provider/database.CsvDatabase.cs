@@ -1577,7 +1577,8 @@ namespace TalvaRel.Data.Provider
                 if(fileInfo != null && fileInfo.Exists)
                 {
                     // When a single file is set, it is always used, whatever tableName is.
-                    return CsvDatabase.GetFileHeaderColumns(fileInfo);
+                    // A fixed-length file has no delimiter of its own, so its header is split on commas.
+                    return this.fileFormat == FileFormats.FixedLength ? CsvDatabase.GetFileHeaderColumns(fileInfo) : CsvDatabase.GetFileHeaderColumns(fileInfo, this.fileFormat, this.delimiter);
                 }
                 else
                 {
@@ -1589,7 +1590,7 @@ namespace TalvaRel.Data.Provider
                     }
                     else
                     {
-                        return CsvDatabase.GetFileHeaderColumns(new FileInfo(tableSource));
+                        return this.fileFormat == FileFormats.FixedLength ? CsvDatabase.GetFileHeaderColumns(new FileInfo(tableSource)) : CsvDatabase.GetFileHeaderColumns(new FileInfo(tableSource), this.fileFormat, this.delimiter);
                     }
                 }
             }
@@ -1606,7 +1607,10 @@ namespace TalvaRel.Data.Provider
                     
                     // Verify that we create a schema file being that it does not
                     // i.e. One doesn't already exist. 
-                    this.CreateSchemaFile();
+                    if (this.directoryInfo != null)
+                    {
+                        this.CreateSchemaFile();
+                    }
 
                     // Do we even have a connection string
                     if (string.IsNullOrEmpty(connectionString))
