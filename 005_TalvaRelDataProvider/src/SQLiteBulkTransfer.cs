@@ -151,10 +151,13 @@ namespace TalvaRel.Data.Provider
 							e.Update(rowsCopied);
 
 						base.OnRowsCopied(e);
-						// Breaking out still reaches the Commit below, so rows copied before the
-						// abort are kept.
+						// An abort rolls back every row copied so far and ends the transfer
+						// without reaching the Commit below.
 						if (e.Abort)
-							break;
+						{
+							transaction.Rollback();
+							return;
+						}
 					}
 				}
 

@@ -988,8 +988,9 @@ namespace TalvaRel.Data.Provider
                     }
                 }
 
-                // Commit only when this call owns the transaction. An aborted import still reaches
-                // this point, so the rows written before the abort are committed.
+                // Commit only when this call owns the transaction, on the row-by-row path. An aborted
+                // import there still reaches this point, so the rows written before the abort are
+                // committed; the bulk writer rolls back its own rows on an abort.
                 if (createdTransaction && this.transaction != null)
                 {
                     this.transaction.Commit();

@@ -171,6 +171,21 @@ namespace TalvaRel.Tests.Data
         }
 
         [Fact]
+        public void ImportTable_AbortRollsBackTheRowsWritten()
+        {
+            using (var db = Create("ab.db", false))
+            {
+                db.ExecuteScript("create table T (Id integer, Name text); insert into T values (1, 'a'); insert into T values (2, 'b'); insert into T values (3, 'c'); create table U (Id integer, Name text);", 30);
+                db.RecordImported += (s, e) => e.Abort = true;
+                using (var reader = db.ExecuteReader("select * from T order by Id"))
+                {
+                    db.ImportTable(reader, 1, "", "U");
+                }
+                Assert.Equal(0L, Convert.ToInt64(db.ExecuteScalar("select count(*) from U")));
+            }
+        }
+
+        [Fact]
         public void Pragma_ReadsAndSetsSettings()
         {
             using (var db = Create("p.db", false))
