@@ -92,7 +92,7 @@ namespace TalvaRel.Data.Provider
             switch (sqlDbType)
             {
                 case SqlDbType.BigInt:
-                    result = "bigint";
+                    result = isIdentity ? "INTEGER" : "bigint";
                     break;
                 case SqlDbType.Binary:
                     result = "binary";
@@ -121,7 +121,7 @@ namespace TalvaRel.Data.Provider
                     result = "binary";
                     break;
                 case SqlDbType.Int:
-                    result = "int";
+                    result = isIdentity ? "INTEGER" : "int";
                     break;
                 case SqlDbType.Money:
                     result = "decimal";
@@ -145,7 +145,7 @@ namespace TalvaRel.Data.Provider
                     result = "smalldatetime";
                     break;
                 case SqlDbType.SmallInt:
-                    result = "smallint";
+                    result = isIdentity ? "INTEGER" : "smallint";
                     break;
                 case SqlDbType.SmallMoney:
                     result = "decimal";
@@ -163,7 +163,7 @@ namespace TalvaRel.Data.Provider
                     result = "timestamp";
                     break;
                 case SqlDbType.TinyInt:
-                    result = "tinyint";
+                    result = isIdentity ? "INTEGER" : "tinyint";
                     break;
                 case SqlDbType.Udt:
                     result = "binary";
