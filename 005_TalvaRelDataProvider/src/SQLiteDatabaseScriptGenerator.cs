@@ -30,6 +30,7 @@ namespace TalvaRel.Data.Provider
 
             var primaryKeys = table.PrimaryKeys;
             var identityColumn = table.IdentityColumn;
+            bool identityIsKey = identityColumn != null && primaryKeys != null && primaryKeys.Count == 1 && primaryKeys[0].Columns?.Count == 1 && primaryKeys.Contains(identityColumn);
 
             // With checkExists the body is indented one level deeper, matching a surrounding
             // existence-check block.
@@ -43,8 +44,9 @@ namespace TalvaRel.Data.Provider
                 column = table.Columns[i];
                 columnExpression = this.ExpressionBuilder.ToColumnExpression(column, (identityColumn != null && column.Equals(identityColumn)));
                 // The last column line carries the table-level primary key clause in place of the
-                // trailing comma.
-                sbCreateTableScript.AppendFormat("{2}{0}{1}\r\n", columnExpression, (i < table.Columns.Count - 1) ? "," : AddPrimaryKeysIfExists(primaryKeys), Tab(tabIndent));
+                // trailing comma, unless the key is the identity column alone, which carries it
+                // inline.
+                sbCreateTableScript.AppendFormat("{2}{0}{1}\r\n", columnExpression, (i < table.Columns.Count - 1) ? "," : AddPrimaryKeysIfExists(identityIsKey ? null : primaryKeys), Tab(tabIndent));
             }
 
             tabIndent = checkExists ? 1 : 0;

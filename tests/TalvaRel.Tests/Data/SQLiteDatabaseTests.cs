@@ -186,6 +186,23 @@ namespace TalvaRel.Tests.Data
         }
 
         [Fact]
+        public void CreateTableScript_IdentityKeyNumbersItself()
+        {
+            using (var db = Create("g.db"))
+            using (var copy = Create("g2.db", false))
+            using (var generator = new SQLiteDatabaseScriptGenerator())
+            {
+                DatabaseSchema schema = db.GetSchemaInfo(SchemaObjectTypes.Tables);
+                copy.ExecuteScript(generator.GetCreateTableScript(schema.Tables.Single(t => t.Name == "Customer"), false), 30);
+                copy.ExecuteScript(generator.GetCreateTableScript(schema.Tables.Single(t => t.Name == "Orders"), false), 30);
+                copy.ExecuteNonQuery("insert into Customer (Name) values ('Ann')");
+                Assert.Equal(1L, Convert.ToInt64(copy.ExecuteScalar("select Id from Customer")));
+                copy.ExecuteNonQuery("insert into Orders values (1, 1, 1)");
+                Assert.ThrowsAny<Exception>(() => copy.ExecuteNonQuery("insert into Orders values (1, 1, 1)"));
+            }
+        }
+
+        [Fact]
         public void Pragma_ReadsAndSetsSettings()
         {
             using (var db = Create("p.db", false))
