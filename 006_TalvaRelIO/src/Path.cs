@@ -113,13 +113,13 @@ namespace TalvaRel.IO
                 {
 
                     if (beforeIndex > 0)
-                        actualPathLength -= pathParts[--beforeIndex].Length - 1;
+                        actualPathLength -= pathParts[--beforeIndex].Length + 1;
 
                     if (actualPathLength <= maxLength)
                         break;
 
                     if (afterIndex < pathPartMaxIndex)
-                        actualPathLength -= pathParts[++afterIndex].Length - 1;
+                        actualPathLength -= pathParts[afterIndex++].Length + 1;
                     
                     // Once only the root and file name are left, the loop stops even if the result
                     // is still too long.

@@ -33,6 +33,8 @@ namespace TalvaRel.Tests.Core
         public void PathAndFileHelpers()
         {
             Assert.Equal("/very\\...\\file.txt", TalvaRel.IO.Path.GetShortenedPath("/very/long/folder/file.txt", 22));
+            Assert.Equal("/...\\f.txt", TalvaRel.IO.Path.GetShortenedPath("/aaaaaaaaaa/b/cccccccc/f.txt", 18));
+            Assert.Equal("/...\\cccccccc\\f.txt", TalvaRel.IO.Path.GetShortenedPath("/aaaaaaaaaa/b/cccccccc/f.txt", 20));
             Assert.Equal("short", TalvaRel.IO.Path.GetShortenedPath("short", 3));
             Assert.Equal("a-b", TalvaRel.IO.File.GetValidFileName("a/b"));
             Assert.Equal("x-y", TalvaRel.IO.Directory.GetValidDirectoryName("x/y"));
