@@ -713,10 +713,14 @@ namespace TalvaRel.Windows.Forms
         {
             // The timer is only created for a positive delay outside the designer; zero or
             // negative values leave autoCollapseTimer null or unchanged, so Start and Stop do
-            // nothing. Each call with a positive delay makes a new timer without stopping a
-            // previous one.
+            // nothing. Each call with a positive delay disposes any previous timer and makes a
+            // new one.
             if (!this.DesignMode && autoCollapseDelay > 0)
             {
+                if (autoCollapseTimer != null)
+                {
+                    autoCollapseTimer.Dispose();
+                }
                 autoCollapseTimer = new System.Windows.Forms.Timer();
                 autoCollapseTimer.Tick += new EventHandler(autoCollapseTimer_Tick);
                 autoCollapseTimer.Interval = autoCollapseDelay;
