@@ -261,8 +261,9 @@ namespace TalvaRel.Windows.Forms
 				else
 				{
 					// When only leaves are selectable, picking a node that has children leaves the
-					// previous text untouched. SelectedNode must not be null here, or the property
-					// access throws.
+					// previous text untouched. With no node selected the text is left untouched too.
+					if(tvTreeView.SelectedNode == null)
+						return;
 					if(AbsoluteChildrenSelectableOnly)
 					{
 						if(tvTreeView.SelectedNode.Nodes.Count == 0)
@@ -470,7 +471,7 @@ namespace TalvaRel.Windows.Forms
 		{
 			if(AbsoluteChildrenSelectableOnly)
 			{
-				if(tvTreeView.SelectedNode.Nodes.Count == 0) 
+				if(tvTreeView.SelectedNode != null && tvTreeView.SelectedNode.Nodes.Count == 0) 
 				{
 					UpdateSelectedText();
 					ToggleTreeView(sender, null);
