@@ -25,8 +25,8 @@ namespace TalvaRel.Windows.Forms
 
 		/// <summary>
 		/// Returns the bound DataSet itself, or wraps a bound DataTable in a new DataSet named
-		/// after the grid. Any other source type, including a DataView, gives null. Adding a table
-		/// that already belongs to another DataSet throws.
+		/// after the grid. Any other source type, including a DataView, gives null. A table
+		/// that already belongs to a DataSet gives that DataSet.
 		/// </summary>
 		public static DataSet ExtractDataSet(DataGrid dataGrid)
 		{
@@ -36,11 +36,14 @@ namespace TalvaRel.Windows.Forms
 
 			DataSet ds = new DataSet(dataGrid.Name + "'s DataSet");
 
-			Type dataSourceType = dataGrid.DataSource.GetType();
-			if(dataSourceType == typeof(DataSet))
+			if(dataGrid.DataSource is DataSet)
 				ds = (DataSet) dataGrid.DataSource;
-			else if(dataSourceType == typeof(DataTable))
-				ds.Tables.Add((DataTable) dataGrid.DataSource);
+			else if(dataGrid.DataSource is DataTable)
+			{
+				DataTable table = (DataTable) dataGrid.DataSource;
+				if(table.DataSet != null) return table.DataSet;
+				ds.Tables.Add(table);
+			}
 			else
 				return null;
 
