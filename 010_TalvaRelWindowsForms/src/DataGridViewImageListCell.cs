@@ -50,6 +50,8 @@ namespace TalvaRel.Windows.Forms
                 return value;
 
             size = GetSize(rowIndex);
+            if (bmp != null)
+                bmp.Dispose();
             // Throws if the cell is two pixels or less in either dimension, since Bitmap needs
             // positive sizes.
             bmp = new Bitmap(size.Width - 2, size.Height - 2);
@@ -75,6 +77,7 @@ namespace TalvaRel.Windows.Forms
                     ch
                     );
                 g.DrawImage(img, cr);
+                img.Dispose();
             }
             return bmp;
         }
