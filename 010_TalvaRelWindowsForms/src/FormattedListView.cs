@@ -343,10 +343,10 @@ namespace TalvaRel.Windows.Forms {
                 int inflateWidth;
                 int inflateHeight;
 
-                // Borders span the current content width. Their left/top widths shift the next
-                // position and their total adds to the item's size.
+                // Borders span the current content width. Their left width and total height shift
+                // the next position and their total adds to the item's size.
                 if (this.items[a].HasBorder && this.DrawBorders(g, this.items[a].Border, new Rectangle(m.X, m.Y, this.clientRectangle.Width, m.Height), out offsetX, out offsetY, out inflateWidth, out inflateHeight)) {
-                    offset.Offset(offsetX, offsetY);
+                    offset.Offset(offsetX, inflateHeight);
                     r.Location = offset;
                     m.Width += inflateWidth;
                     m.Height += inflateHeight;
