@@ -72,6 +72,8 @@ namespace TalvaRel.Windows.Forms
             set
             {
                 img = value;
+                imgResource = Images.Custom;
+                img = GetImg(imgResource, out src);
                 this.Invalidate();
             }
         }
@@ -105,7 +107,7 @@ namespace TalvaRel.Windows.Forms
         /// </summary>
         private Image GetImg(Images resource, out Rectangle source)
         {
-            Image image = new Bitmap(16, 16);
+            Image image = null;
             Rectangle rect = new Rectangle(0, 0, 16, 16);
             try
             {
@@ -143,6 +145,7 @@ namespace TalvaRel.Windows.Forms
             }
             catch (Exception)
             {
+                image = new Bitmap(16, 16);
             }
             source = rect;
             return image;
@@ -155,7 +158,12 @@ namespace TalvaRel.Windows.Forms
         private void SetButtonState(ButtonState state)
         {
             buttonState = state;
+            Image old = img;
             img = GetImg(imgResource, out src);
+            if (old != null && old != img)
+            {
+                old.Dispose();
+            }
         }
 
         protected override void OnBackColorChanged(EventArgs e)
@@ -304,9 +312,11 @@ namespace TalvaRel.Windows.Forms
         /// </summary>
         protected override void OnClick(EventArgs e)
         {
-            OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, Control.MousePosition.X, Control.MousePosition.Y, 0));
+            SetButtonState(this.Enabled ? ButtonState.down : ButtonState.disabled);
+            this.Invalidate();
             base.OnClick(e);
-            OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, Control.MousePosition.X, Control.MousePosition.Y, 0));
+            SetButtonState(this.Enabled ? ButtonState.over : ButtonState.disabled);
+            this.Invalidate();
         }
 
         protected override void Dispose(bool disposing)
