@@ -185,8 +185,8 @@ namespace TalvaRel.Windows.Forms
             switch (_textAlign)
             {
                case ContentAlignment.TopLeft:
-                  stringFormat.LineAlignment = StringAlignment.Far;
-                  stringFormat.Alignment = StringAlignment.Far;
+                  stringFormat.LineAlignment = StringAlignment.Near;
+                  stringFormat.Alignment = StringAlignment.Near;
                   break;
                case ContentAlignment.TopCenter:
                   stringFormat.LineAlignment = StringAlignment.Center;
@@ -287,7 +287,7 @@ namespace TalvaRel.Windows.Forms
          // remain.
          if (Parent != null && base.BackColor == Color.Transparent)
          {
-            Parent.Invalidate(ClientRectangle, true);
+            Parent.Invalidate(Bounds, false);
          }
       }
 
