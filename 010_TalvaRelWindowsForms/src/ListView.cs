@@ -60,7 +60,7 @@ namespace TalvaRel.Windows.Forms
 							if (this.ClientRectangle.Contains(Items[itemUpdatingIndex].Bounds))
 							{
 								int first = tmpItem.Index;
-								for (int i = first; i < Items.Count - first; i++)
+								for (int i = first; i < Items.Count; i++)
 								{
 									if (this.ClientRectangle.Contains(Items[i].Bounds))
 									{
