@@ -124,12 +124,11 @@ namespace TalvaRel.Windows.Forms
 			set 
 			{ 
 				#region Get Rid of Old
-				// Clears the old collection before detaching, so its Reset still reaches this form
-				// and empties the list.
+				// Detaches from the old collection, leaving its items untouched, and empties the list.
 				if (this.tasks != null)
 				{
-					this.tasks.Clear();
 					this.tasks.ListChanged -= new ListChangedEventHandler(tasks_ListChanged);
+					this.listView1.Items.Clear();
 					this.tasks = null;
 				}
 				#endregion
@@ -245,7 +244,7 @@ namespace TalvaRel.Windows.Forms
 			this.panel2.Left = spacing;
 			this.panel2.Width = this.ClientSize.Width - (spacing * 2);
 			this.panel2.Top = this.panel1.Bottom + spacing;
-			this.panel2.Height = this.ClientSize.Height - (this.panel1.Height + (spacing * 2));
+			this.panel2.Height = this.buttonClose.Top - spacing - this.panel2.Top;
 
 			this.listView1.Left = 0;
 			this.listView1.Width = this.panel2.ClientSize.Width;

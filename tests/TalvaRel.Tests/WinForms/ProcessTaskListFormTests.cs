@@ -67,6 +67,12 @@ namespace TalvaRel.Tests.WinForms
                 Assert.False(form.IsDisposed);
                 Assert.Equal(TaskStatus.Aborting, tasks[2].Status);
                 Assert.Equal(1, cancelled);
+                Assert.True(form.Controls.Find("panel2", true).Single().Bottom < form.Controls.Find("buttonClose", true).Single().Top);
+
+                // Another collection takes the list over; the old one keeps its tasks.
+                form.Tasks = new Tasks();
+                Assert.Equal(3, tasks.Count);
+                Assert.Empty(list.Items);
             }
         }
     }
