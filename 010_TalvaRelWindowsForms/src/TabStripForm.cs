@@ -140,6 +140,14 @@ namespace TalvaRel.Windows.Forms
 
 			if (!e.Cancel)
 			{
+				foreach (TabStripItem ts in tscMain.TabStrips)
+				{
+					if (ts.Controls.Count > 0 && ts.Controls[0] == sender)
+					{
+						tscMain.TabStrips.Remove(ts);
+						break;
+					}
+				}
 				CloseTabStrip(sender as Form);
 			}
 		}

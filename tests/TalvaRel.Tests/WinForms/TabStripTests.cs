@@ -103,6 +103,13 @@ namespace TalvaRel.Tests.WinForms
                 Assert.Equal(1, host.tscMain.TabStripCount);
                 Assert.Equal("Page", host.tscMain.TabStrips[0].Caption);
 
+                // A hosted form that closes itself takes its tab along.
+                TalvaRel.Windows.Forms.Form other = new TalvaRel.Windows.Forms.Form { Name = "other" };
+                host.OpenTabStrip(other);
+                other.Close();
+                Ui.Pump();
+                Assert.Equal(1, host.tscMain.TabStripCount);
+
                 host.tscMain.TabStrips[0].Controls[0].Dispose();
                 Assert.True(page.IsDisposed);
             }
