@@ -128,8 +128,7 @@ namespace TalvaRel.Windows.Forms.Data.Commander
 
 			if (result == DialogResult.OK)
 			{
-				this.commandFile = new System.IO.FileInfo(openCommandFileDialog.FileName);
-				OpenCommandFile(this.commandFile);
+				OpenCommandFile(new System.IO.FileInfo(openCommandFileDialog.FileName));
 			}
 
 			return result;
