@@ -140,10 +140,28 @@ namespace TalvaRel.Windows.Forms.Data.Commander
                         tmpSql = tmpSql.Replace("(", " (");
                         tmpSql = tmpSql.Replace(")", ") ");
                         tmpSql = tmpSql.Replace(",", ", ");
-                        // Only a subquery's "(" becomes a standalone token here. Other parentheses
+                        // Only a subquery's parentheses become standalone tokens here. Other parentheses
                         // stay glued to their contents, as in "(x)", so only subqueries get a
                         // depth change below.
                         tmpSql = tmpSql.Replace("(SELECT ", "( SELECT ");
+                        int open = tmpSql.IndexOf("( SELECT ");
+                        while (open >= 0)
+                        {
+                            int level = 0;
+                            for (int p = open; p < tmpSql.Length; p++)
+                            {
+                                if (tmpSql[p] == '(')
+                                {
+                                    level++;
+                                }
+                                else if (tmpSql[p] == ')' && --level == 0)
+                                {
+                                    tmpSql = tmpSql.Substring(0, p) + " " + tmpSql.Substring(p);
+                                    break;
+                                }
+                            }
+                            open = tmpSql.IndexOf("( SELECT ", open + 1);
+                        }
                         break;
                     case SqlSyntaxFormats.Dessected:
                         // Every parenthesis and comma becomes its own word. The split below then

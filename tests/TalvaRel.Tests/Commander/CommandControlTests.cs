@@ -108,6 +108,7 @@ namespace TalvaRel.Tests.Commander
             Func<string, string[]> words = s => s.Split(new[] { ' ', '\r', '\n', ',', '(', ')', '>' }, StringSplitOptions.RemoveEmptyEntries);
             Assert.Equal(words(sql), words(formatted));
             Assert.Equal(indents, formatted.Split('\n').Any(line => line.StartsWith("    ")));
+            if (indents) Assert.Contains(formatted.Split('\n'), line => line.TrimEnd('\r', ' ') == "ORDER BY Name");
         }
 
         [Fact] // J22: select all, cut, paste and undo through the editor menu
