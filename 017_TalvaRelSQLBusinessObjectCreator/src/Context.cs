@@ -210,7 +210,9 @@ namespace TalvaRel.SQLBusinessObjectCreator
                 File.WriteAllText(projectConfigFile, JsonConvert.SerializeObject(projectConfig), Encoding.UTF8);
             } else if ((ProjectConfig?.IsValid ?? false))
             {
+                ConfigModel currentConfig = projectConfig;
                 LoadProjectConfig();
+                projectConfig = currentConfig;
                 SaveProjectConfig();
             }
         }
