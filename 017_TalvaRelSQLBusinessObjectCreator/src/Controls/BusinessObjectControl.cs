@@ -24,7 +24,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Controls
         private Database database;
         private CodeWriter codeWriter;
         private ClassGenerators classGenerators;
-        private bool enablePaging;
+        private bool enablePaging = true;
 
         public BusinessObjectControl()
         {
@@ -82,7 +82,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Controls
                 // Classes, Bindings, Table, View, Functions, Procedures. For example, with only
                 // one page present Table goes to index 1. An index above the count would throw.
                 if(value == true && !tcSqlBusinessObjectCollection.TabPages.Contains(tpTable)) tcSqlBusinessObjectCollection.TabPages.Insert(Math.Min(2, tcSqlBusinessObjectCollection.TabPages.Count), tpTable);
-                else tcSqlBusinessObjectCollection.TabPages.Remove(tpTable);
+                else if (value == false) tcSqlBusinessObjectCollection.TabPages.Remove(tpTable);
             }
         }
 
@@ -98,7 +98,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Controls
                 // The index is clamped as in EnableTables. The 3 places View right after Table
                 // when all earlier pages are present.
                 if (value == true && !tcSqlBusinessObjectCollection.TabPages.Contains(tpView)) tcSqlBusinessObjectCollection.TabPages.Insert(Math.Min(3, tcSqlBusinessObjectCollection.TabPages.Count), tpView);
-                else tcSqlBusinessObjectCollection.TabPages.Remove(tpView);
+                else if (value == false) tcSqlBusinessObjectCollection.TabPages.Remove(tpView);
             }
         }
 
@@ -114,7 +114,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Controls
                 // The index is clamped to the page count, and the 4 follows Base Classes,
                 // Bindings, Table and View.
                 if (value == true && !tcSqlBusinessObjectCollection.TabPages.Contains(tpFunctions)) tcSqlBusinessObjectCollection.TabPages.Insert(Math.Min(4, tcSqlBusinessObjectCollection.TabPages.Count), tpFunctions);
-                else tcSqlBusinessObjectCollection.TabPages.Remove(tpFunctions);
+                else if (value == false) tcSqlBusinessObjectCollection.TabPages.Remove(tpFunctions);
             }
         }
 
@@ -130,7 +130,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Controls
                 // The index is clamped to the page count, and the 5 places Procedures last when
                 // all other pages are present.
                 if (value == true && !tcSqlBusinessObjectCollection.TabPages.Contains(tpProcedures)) tcSqlBusinessObjectCollection.TabPages.Insert(Math.Min(5, tcSqlBusinessObjectCollection.TabPages.Count), tpProcedures);
-                else tcSqlBusinessObjectCollection.TabPages.Remove(tpProcedures);
+                else if (value == false) tcSqlBusinessObjectCollection.TabPages.Remove(tpProcedures);
             }
         }
 
@@ -196,6 +196,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Controls
                     streamWriter.Dispose();
                     streamWriter = (StreamWriter)null;
                 }
+                throw;
             }
         }
 
@@ -741,6 +742,8 @@ namespace TalvaRel.SQLBusinessObjectCreator.Controls
         {
             // A table must have been shown first, because selectedTable is used to build the file
             // name. The file is written before the copy so the file-drop path exists.
+            if (this.selectedTable == null)
+            { return; }
             FileInfo csfile = this.CreateBusinessTableClassExportFile(this.selectedTable);
             this.ExportCode(csfile, this.txtBusinessTableObjectClass);
             this.CopyCodeToClipboard(csfile, this.txtBusinessTableObjectClass);
@@ -771,6 +774,8 @@ namespace TalvaRel.SQLBusinessObjectCreator.Controls
         {
             // A view must have been shown first, because selectedView is used to build the file
             // name.
+            if (this.selectedView == null)
+            { return; }
             FileInfo csfile = this.CreateBusinessViewClassExportFile(this.selectedView);
             this.ExportCode(csfile, this.txtBusinessViewObjectClass);
             this.CopyCodeToClipboard(csfile, this.txtBusinessViewObjectClass);
