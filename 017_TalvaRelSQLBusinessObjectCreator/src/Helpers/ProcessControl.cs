@@ -15,6 +15,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Helpers
         internal bool redirectStandardOutput = true;
         internal bool redirectStandardError = true;
         private Process process;
+        private readonly object processLock = new object();
 
         public ProcessControl()
         {
@@ -47,20 +48,21 @@ namespace TalvaRel.SQLBusinessObjectCreator.Helpers
         /// </summary>
         public async Task<bool> ExecuteAsync(params string[] args)
         {
-            if (process != null)
+            Process process = null;
+            lock (processLock)
             {
-                OnEventOccured("Awaiting previous process to complete...");
-                
-                process.WaitForExit();
-                process.Close();
-                process.Dispose();
-                process = null;
+                if (this.process != null)
+                {
+                    OnEventOccured("Awaiting previous process to complete...");
+
+                    this.process.WaitForExit();
+                }
             }
             try
             {
 
 
-                this.process = new Process();
+                process = new Process();
                 process.StartInfo.FileName = FileName;
                 // Arguments are joined with spaces and not quoted here, so callers quote paths
                 // that may contain spaces.
@@ -80,6 +82,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Helpers
                     process.OutputDataReceived += new DataReceivedEventHandler(Process_OutputDataReceived);
 
                 process.Start();
+                this.process = process;
             }
             catch (Win32Exception x)
             {
@@ -107,10 +110,15 @@ namespace TalvaRel.SQLBusinessObjectCreator.Helpers
 
 
             // The exit code is read before Close, which releases the process details.
-            int exitCode = process.ExitCode;
-            process.Close();
-            process.Dispose();
-            process = null;
+            int exitCode;
+            lock (processLock)
+            {
+                exitCode = process.ExitCode;
+                process.Close();
+                process.Dispose();
+                if (this.process == process)
+                    this.process = null;
+            }
             return (exitCode == 0);
         }
 
