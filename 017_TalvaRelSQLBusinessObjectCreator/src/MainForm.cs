@@ -624,7 +624,7 @@ namespace TalvaRel.SQLBusinessObjectCreator
                         // btnConnect re-enables Generate, and with it Compile, so this click is
                         // not ignored. It repeats the whole compile for the newly selected
                         // project.
-                        if (Context.ProjectConfig.IsValid)
+                        if (Context.ProjectConfig != null && Context.ProjectConfig.IsValid)
                             this.btnCompile.PerformClick();
                     }
                     else
