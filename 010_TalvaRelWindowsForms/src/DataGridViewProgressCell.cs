@@ -16,6 +16,8 @@ namespace TalvaRel.Windows.Forms
 	/// </summary>
 	public class DataGridViewProgressCell : DataGridViewImageCell
 	{
+		private Bitmap bmp;
+
 		#region Constructor
 
 		public DataGridViewProgressCell()
@@ -35,7 +37,10 @@ namespace TalvaRel.Windows.Forms
 			// Assumes the owner is a DataGridViewProgressColumn; its colour is read below.
 			DataGridViewProgressColumn col = OwningColumn as DataGridViewProgressColumn;
 			Size size = GetSize(rowIndex);
-			Bitmap bmp = new Bitmap(size.Width, size.Height);
+			// The previous bitmap was drawn when it was returned, so it is released here.
+			if (bmp != null)
+				bmp.Dispose();
+			bmp = new Bitmap(size.Width, size.Height);
 			using (Graphics g = Graphics.FromImage(bmp))
 			{
                 decimal decimalvalue = 0;

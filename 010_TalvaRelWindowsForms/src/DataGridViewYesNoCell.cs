@@ -69,6 +69,7 @@ namespace TalvaRel.Windows.Forms
             sb = new SolidBrush(SystemColors.Window);
             graphics.FillRectangle(sb, cr);
             graphics.DrawImage(img, cr);
+            img.Dispose();
         }
 
         protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle, TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
