@@ -1289,9 +1289,14 @@ namespace TalvaRel.Windows.Forms
                     }
                 }
 
-                // Non-string values are never wrapped, but any qualifier in their text is still
-                // doubled.
-                return EscapeQuote(value.ToString(), textQualifier);
+                // Non-string values are wrapped the same way when their text holds the delimiter,
+                // e.g. 1,5 under a comma decimal mark; any qualifier in their text is doubled.
+                string text = value.ToString();
+                if (text.Contains(delimiter) || text.Contains(textQualifier) || text.Contains("\r") || text.Contains("\n"))
+                {
+                    return textQualifier + EscapeQuote(text, textQualifier) + textQualifier;
+                }
+                return EscapeQuote(text, textQualifier);
             }
 
             private static string EscapeQuote(string value, string textQualifier)
