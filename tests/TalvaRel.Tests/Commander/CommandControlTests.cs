@@ -24,7 +24,7 @@ namespace TalvaRel.Tests.Commander
             Assert.True(Pump(() => !explorer.Executing && Item<ToolStripButton>(control, "toolStripButtonExecute").Enabled));
         }
 
-        [Fact] // J14, J18, S7: attaching a database lists its objects; keywords are coloured; columns auto-complete
+        [Fact] // attaching a database lists its objects; keywords are coloured; columns auto-complete
         public void AttachingDatabaseListsObjectsAndSetsSyntax()
         {
             CommandControl control = OpenControl();
@@ -42,7 +42,7 @@ namespace TalvaRel.Tests.Commander
             txtCommand.Select(12, 7);
             Assert.Equal(System.Drawing.Color.Green.ToArgb(), txtCommand.SelectionColor.ToArgb());
 
-            // S7: "table." asks the control for the table's columns.
+            // "table." asks the control for the table's columns.
             control.CommandText = "select [Customers].";
             txtCommand.Select(control.CommandText.Length, 0);
             Call(txtCommand, "ShowAutoComplete");
@@ -50,7 +50,7 @@ namespace TalvaRel.Tests.Commander
             Assert.Contains("[Customers].City", list.Items.Cast<string>());
         }
 
-        [Fact] // J16, J17, S6: the tables combo writes a select and loads columns; no table selected clears them
+        [Fact] // the tables combo writes a select and loads columns; no table selected clears them
         public void TableAndColumnCombos()
         {
             CommandControl control = OpenControl();
@@ -75,7 +75,7 @@ namespace TalvaRel.Tests.Commander
             Assert.Equal(0, columns.ComboBox.Items.Count);
         }
 
-        [Fact] // J19, J23: typing enables Execute, Clear and Save; Clear script empties the editor
+        [Fact] // typing enables Execute, Clear and Save; Clear script empties the editor
         public void EditsToggleButtonsAndClearScript()
         {
             CommandControl control = OpenControl();
@@ -93,7 +93,7 @@ namespace TalvaRel.Tests.Commander
             Assert.False(execute.Enabled);
         }
 
-        [Theory] // J21, S1, S10: each format keeps every word whole (Compact drops the spaces around operators); Readable and Dissected indent subqueries
+        [Theory] // each format keeps every word whole (Compact drops the spaces around operators); Readable and Dissected indent subqueries
         [InlineData("compactToolStripMenuItem", false)]
         [InlineData("readableToolStripMenuItem", true)]
         [InlineData("dissectedToolStripMenuItem", true)]
@@ -111,7 +111,7 @@ namespace TalvaRel.Tests.Commander
             if (indents) Assert.Contains(formatted.Split('\n'), line => line.TrimEnd('\r', ' ') == "ORDER BY Name");
         }
 
-        [Fact] // J22: select all, cut, paste and undo through the editor menu
+        [Fact] // select all, cut, paste and undo through the editor menu
         public void EditMenuCutPasteUndo()
         {
             CommandControl control = OpenControl();
@@ -166,7 +166,7 @@ namespace TalvaRel.Tests.Commander
             Assert.Equal(script.FullName, control.CommandFile.FullName);
         }
 
-        [Fact] // J24-J27: save, new, open and the recently used list
+        [Fact] // save, new, open and the recently used list
         public void SaveNewOpenAndRecentlyUsed()
         {
             CommandControl control = OpenControl();
@@ -189,7 +189,7 @@ namespace TalvaRel.Tests.Commander
             Assert.Contains(mru.DropDownItems.OfType<TalvaRel.Windows.Forms.ToolStripMruItem>(), i => i.KeyValuePair.Key == file.FullName);
         }
 
-        [Fact] // J29, J32, J33: executing shows the result grid, counts and the event log; Clear log empties it
+        [Fact] // executing shows the result grid, counts and the event log; Clear log empties it
         public void ExecuteShowsResultsAndEventLog()
         {
             CommandControl control = OpenControl();
@@ -209,7 +209,7 @@ namespace TalvaRel.Tests.Commander
             Assert.Equal(string.Empty, log.Text);
         }
 
-        [Fact] // J30: Abort stops a long statement
+        [Fact] // Abort stops a long statement
         public void AbortStopsExecution()
         {
             CommandControl control = OpenControl();
@@ -222,7 +222,7 @@ namespace TalvaRel.Tests.Commander
             Assert.True(Pump(() => !explorer.Executing, 10000));
         }
 
-        [Fact] // J31: a timed execution runs the command the set number of times, then unchecks
+        [Fact] // a timed execution runs the command the set number of times, then unchecks
         public void TimedExecutionRepeats()
         {
             CommandControl control = OpenControl();
@@ -247,7 +247,7 @@ namespace TalvaRel.Tests.Commander
             Assert.True(Pump(() => !timed.Checked && completed == 2, 20000));
         }
 
-        [Fact] // J34: the toolbar shows and hides the browser and results panes
+        [Fact] // the toolbar shows and hides the browser and results panes
         public void PaneButtonsToggle()
         {
             CommandControl control = OpenControl();
@@ -262,7 +262,7 @@ namespace TalvaRel.Tests.Commander
             Assert.NotEqual(resultsCollapsed, query.Panel2Collapsed);
         }
 
-        [Fact] // J13: the stand-alone window works on the given database, names it in the title and disposes it on close
+        [Fact] // the stand-alone window works on the given database, names it in the title and disposes it on close
         public void CommanderFormShowsDatabaseAndDisposesItOnClose()
         {
             iDatabase db = OpenDatabase();
@@ -283,7 +283,7 @@ namespace TalvaRel.Tests.Commander
             Assert.Null(control.Database);
         }
 
-        [Fact] // J35, J36: expanding a table loads its columns, keys and help-text node; F5 reloads the tree
+        [Fact] // expanding a table loads its columns, keys and help-text node; F5 reloads the tree
         public void BrowserExpandsLazilyAndRefreshes()
         {
             CommandControl control = OpenControl();

@@ -45,7 +45,7 @@ namespace TalvaRel.Tests.Commander
             return (CommandControl)Tabs(form).TabStrips[tab].Controls[0];
         }
 
-        [Fact] // J1: a start with a script argument connects, opens a tab before "New Connection..." and loads the script
+        [Fact] // a start with a script argument connects, opens a tab before "New Connection..." and loads the script
         public void StartWithScriptOpensConnectionTab()
         {
             OnUiThread(() =>
@@ -61,7 +61,7 @@ namespace TalvaRel.Tests.Commander
             });
         }
 
-        [Fact] // J4, J5, J11, S11: cloning opens a second tab; switching tabs sets the title; a database switch renames the tab
+        [Fact] // cloning opens a second tab; switching tabs sets the title; a database switch renames the tab
         public void CloneSwitchAndRenameTabs()
         {
             OnUiThread(() =>
@@ -118,7 +118,7 @@ namespace TalvaRel.Tests.Commander
             });
         }
 
-        [Fact] // J6: closing a tab disposes its database; J12: F5 on the tab strip executes
+        [Fact] // closing a tab disposes its database; F5 on the tab strip executes
         public void F5ExecutesAndClosingTabDisposesDatabase()
         {
             OnUiThread(() =>

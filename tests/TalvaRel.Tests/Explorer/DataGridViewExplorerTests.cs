@@ -67,7 +67,7 @@ namespace TalvaRel.Tests.Explorer
             Assert.True(Pump(() => events.Exists(e => e.StartsWith("Completed"))));
         }
 
-        [Fact] // Issue 6: a two-statement script gives two grid tabs; events come in order on the UI thread
+        [Fact] // a two-statement script gives two grid tabs; events come in order on the UI thread
         public void ExecutesScriptIntoOneGridPerTable()
         {
             const string script = "select Name, City from Customers order by Id; select City, count(*) as N from Customers group by City;";
@@ -93,7 +93,7 @@ namespace TalvaRel.Tests.Explorer
             Assert.Null(explorer.SelectedDataTable);
         }
 
-        [Fact] // Issue 6: an SQL error reaches ErrorOccurred before completion; results read before it stay
+        [Fact] // an SQL error reaches ErrorOccurred before completion; results read before it stay
         public void ReportsSqlErrorThroughErrorOccurred()
         {
             Run("select 1 as One; select * from Missing;");
@@ -104,7 +104,7 @@ namespace TalvaRel.Tests.Explorer
             Assert.Equal(1L, explorer.SelectedDataTable.Rows[0][0]);
         }
 
-        [Fact] // Issue 6: Abort cancels a statement that would never end, without an error
+        [Fact] // Abort cancels a statement that would never end, without an error
         public void AbortStopsRunningCommand()
         {
             explorer.CommandText = "with recursive c(x) as (select 1 union all select x + 1 from c) select count(*) from c;";
@@ -121,7 +121,7 @@ namespace TalvaRel.Tests.Explorer
             Assert.DoesNotContain(events, e => e.StartsWith("Error:"));
         }
 
-        [Fact] // Issue 13.6: every result grid gets its filter drop-downs, also a tab first shown after the run
+        [Fact] // every result grid gets its filter drop-downs, also a tab first shown after the run
         public void EveryResultGridHasFilterHeaders()
         {
             Run("select Name, City from Customers; select City from Customers;");
@@ -137,7 +137,7 @@ namespace TalvaRel.Tests.Explorer
             }
         }
 
-        [Fact] // Issue 13.5: a double click on a result cell opens the row's details
+        [Fact] // a double click on a result cell opens the row's details
         public void DoubleClickOnResultOpensRowDetails()
         {
             Run("select Name, City from Customers order by Id;");
