@@ -324,9 +324,9 @@ namespace TalvaRel.SQLBusinessObjectCreator
                 this.chkGenScripts.Checked = false;
             }
 
-            ((ToolStripItem)this.chkGenFunctions).Visible = (this.database.Provider is SqlDatabase);
-            ((ToolStripItem)this.chkGenProcedures).Visible = (this.database.Provider is SqlDatabase);
-            ((ToolStripItem)this.chkGenScripts).Visible = (this.database.Provider is SqlDatabase);
+            this.chkGenFunctions.Visible = (this.database.Provider is SqlDatabase);
+            this.chkGenProcedures.Visible = (this.database.Provider is SqlDatabase);
+            this.chkGenScripts.Visible = (this.database.Provider is SqlDatabase);
 
             this.businessObjectControl1.InitializeControl(this.database);
 
@@ -399,11 +399,11 @@ namespace TalvaRel.SQLBusinessObjectCreator
             Boolean enabled = this.btnGenerate.Enabled;
 
             this.lblGenObjects.Enabled = enabled;
-            ((ToolStripItem)this.chkGenTables).Enabled = enabled;
-            ((ToolStripItem)this.chkGenViews).Enabled = enabled;
-            ((ToolStripItem)this.chkGenFunctions).Enabled = ((ToolStripItem)this.chkGenFunctions).Visible && enabled;
-            ((ToolStripItem)this.chkGenProcedures).Enabled = ((ToolStripItem)this.chkGenProcedures).Visible && enabled;
-            ((ToolStripItem)this.chkGenScripts).Enabled = ((ToolStripItem)this.chkGenScripts).Visible && enabled;
+            this.chkGenTables.Enabled = enabled;
+            this.chkGenViews.Enabled = enabled;
+            this.chkGenFunctions.Enabled = this.chkGenFunctions.Visible && enabled;
+            this.chkGenProcedures.Enabled = this.chkGenProcedures.Visible && enabled;
+            this.chkGenScripts.Enabled = this.chkGenScripts.Visible && enabled;
             this.lblNamespace.Enabled = enabled;
             this.txtNamespace.Enabled = enabled;
 

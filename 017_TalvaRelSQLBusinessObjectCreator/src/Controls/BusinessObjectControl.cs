@@ -185,7 +185,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Controls
                 streamWriter.Flush();
                 streamWriter.Close();
                 streamWriter.Dispose();
-                streamWriter = (StreamWriter)null;
+                streamWriter = null;
             }
             catch
             {
@@ -194,7 +194,7 @@ namespace TalvaRel.SQLBusinessObjectCreator.Controls
                     streamWriter.Flush();
                     streamWriter.Close();
                     streamWriter.Dispose();
-                    streamWriter = (StreamWriter)null;
+                    streamWriter = null;
                 }
                 throw;
             }
