@@ -282,7 +282,7 @@ namespace TalvaRel.Tests.WinForms
             }
         }
 
-        /// <summary>015's progress args turn steps into a percentage.</summary>
+        /// <summary>ComponentModel's progress args turn steps into a percentage.</summary>
         [Fact]
         public void ProgressChangedEventArgsComputesPercent()
         {

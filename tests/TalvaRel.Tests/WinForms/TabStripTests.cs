@@ -17,7 +17,7 @@ namespace TalvaRel.Tests.WinForms
         }
 
         /// <summary>
-        /// As 001's main window: a fixed "New Connection..." tab, connection tabs added in front of
+        /// As DbCommander's main window: a fixed "New Connection..." tab, connection tabs added in front of
         /// it, selection events, and a close box whose closing can be cancelled.
         /// </summary>
         [Fact]

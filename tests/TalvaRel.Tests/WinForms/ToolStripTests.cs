@@ -13,7 +13,7 @@ namespace TalvaRel.Tests.WinForms
     public class ToolStripTests
     {
         /// <summary>
-        /// As in 013's tool strip: a transparent disc in Microsoft style spins while enabled and
+        /// As in Windows.Forms.Data.Commander's tool strip: a transparent disc in Microsoft style spins while enabled and
         /// stands still once disabled; Blocks shows the value.
         /// </summary>
         [Fact]
@@ -52,7 +52,7 @@ namespace TalvaRel.Tests.WinForms
         }
 
         /// <summary>
-        /// As 017's toolbar: the hosted check box reports changes with the item as sender, and the
+        /// As SQLBusinessObjectCreator's toolbar: the hosted check box reports changes with the item as sender, and the
         /// item's Enabled reaches the check box.
         /// </summary>
         [Fact]
@@ -88,7 +88,7 @@ namespace TalvaRel.Tests.WinForms
         }
 
         /// <summary>
-        /// As 017's options dialog: OK raises DataCommitting; a cancelled commit keeps the dialog
+        /// As SQLBusinessObjectCreator's options dialog: OK raises DataCommitting; a cancelled commit keeps the dialog
         /// open, an accepted one closes it with OK.
         /// </summary>
         [Fact]
