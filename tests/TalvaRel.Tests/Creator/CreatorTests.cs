@@ -141,6 +141,19 @@ namespace TalvaRel.Tests.Creator
         }
 
         [Fact]
+        public void SaveProjectConfig_KeepsTheEditsOverAnOlderFile()
+        {
+            using (var host = new CreatorHost())
+            {
+                Context.ProjectConfig = new ConfigModel("Acme", "Shop") { ConnectionString = "Data Source=new" };
+                string file = Path.Combine(Directory.CreateDirectory(Context.OutputDirectory.FullName).FullName, "Project.sbocc");
+                File.WriteAllText(file, "{\"Namespace\":\"Acme\",\"ConnectionStringName\":\"Shop\",\"ConnectionString\":\"Data Source=old\"}");
+                Context.SaveProjectConfig();
+                Assert.Contains("Data Source=new", File.ReadAllText(file));
+            }
+        }
+
+        [Fact]
         public void Compile_BuildsTheProjectAndSavesTheConfig_ThenReportsABuildError()
         {
             using (var host = new CreatorHost())
