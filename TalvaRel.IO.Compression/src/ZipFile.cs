@@ -1164,9 +1164,15 @@ namespace TalvaRel.IO.Compression
 
 				bool cancel = false;
 
-				// Entry names are made relative to the first file's directory, so every file must
-				// sit under that directory.
-				ZipFilesToStream(startedAtUtc, zipOutputStream, sourceFiles[0].Directory, sourceFiles, out cancel);
+				// Entry names are made relative to the first file's directory, widened to the
+				// deepest directory that holds every file.
+				DirectoryInfo baseDirectory = sourceFiles[0].Directory;
+				while (baseDirectory.Parent != null && Array.Exists(sourceFiles, sourceFile => !sourceFile.FullName.StartsWith(baseDirectory.FullName.TrimEnd('\\') + System.IO.Path.DirectorySeparatorChar)))
+				{
+					baseDirectory = baseDirectory.Parent;
+				}
+
+				ZipFilesToStream(startedAtUtc, zipOutputStream, baseDirectory, sourceFiles, out cancel);
 
 				// Finish writes the central directory. It also runs after a cancel, so the archive
 				// holds the entries written so far.

@@ -783,6 +783,12 @@ namespace TalvaRel.IO
         [Obsolete(@"This method relies on Thread.Resume, which is obsolete.")]
         public void Monitor(bool autoUpdateChanges)
         {
+            // A watcher from an earlier call stops, so each change is handled once.
+            if (this.sourceFileSystemWatcher != null)
+            {
+                this.sourceFileSystemWatcher.EnableRaisingEvents = false;
+                this.sourceFileSystemWatcher.Dispose();
+            }
             this.sourceFileSystemWatcher = null;
             this.sourceFileSystemChanges = new List<FileSystemEventArgs>();
             this.sourceFileSystemRenames = new List<RenamedEventArgs>();
@@ -1899,8 +1905,8 @@ namespace TalvaRel.IO
                         if (file.Exists)
                         {
                             this.targetFileSystemWatcher.EnableRaisingEvents = false;
-                            file.Delete();
-                            this.targetFileSystemWatcher.EnableRaisingEvents = true;
+                            try { file.Delete(); }
+                            finally { this.targetFileSystemWatcher.EnableRaisingEvents = true; }
                         }
                     }
                     else
@@ -1909,8 +1915,8 @@ namespace TalvaRel.IO
                         if (directoryInfo.Exists)
                         {
                             this.targetFileSystemWatcher.EnableRaisingEvents = false;
-                            directoryInfo.Delete(true);
-                            this.targetFileSystemWatcher.EnableRaisingEvents = true;
+                            try { directoryInfo.Delete(true); }
+                            finally { this.targetFileSystemWatcher.EnableRaisingEvents = true; }
                         }
                     }
                 }
@@ -1953,8 +1959,8 @@ namespace TalvaRel.IO
                         {
                             var newFile = new FileInfo(e.FullPath.Replace(this.sourceBasePath, this.targetBasePath));
                             this.targetFileSystemWatcher.EnableRaisingEvents = false;
-                            file.MoveTo(newFile.FullName);
-                            this.targetFileSystemWatcher.EnableRaisingEvents = true;
+                            try { file.MoveTo(newFile.FullName); }
+                            finally { this.targetFileSystemWatcher.EnableRaisingEvents = true; }
                         }
                     }
                     else
@@ -1964,8 +1970,8 @@ namespace TalvaRel.IO
                         {
                             var newDirectoryInfo = new DirectoryInfo(e.FullPath.Replace(this.sourceBasePath, this.targetBasePath));
                             this.targetFileSystemWatcher.EnableRaisingEvents = false;
-                            directoryInfo.MoveTo(newDirectoryInfo.FullName);
-                            this.targetFileSystemWatcher.EnableRaisingEvents = true;
+                            try { directoryInfo.MoveTo(newDirectoryInfo.FullName); }
+                            finally { this.targetFileSystemWatcher.EnableRaisingEvents = true; }
                         }
                     }
                 }
@@ -2098,8 +2104,8 @@ namespace TalvaRel.IO
                         if (file.Exists)
                         {
                             this.sourceFileSystemWatcher.EnableRaisingEvents = false;
-                            file.Delete();
-                            this.sourceFileSystemWatcher.EnableRaisingEvents = true;
+                            try { file.Delete(); }
+                            finally { this.sourceFileSystemWatcher.EnableRaisingEvents = true; }
                         }
                     }
                     else
@@ -2108,8 +2114,8 @@ namespace TalvaRel.IO
                         if (directoryInfo.Exists)
                         {
                             this.sourceFileSystemWatcher.EnableRaisingEvents = false;
-                            directoryInfo.Delete(true);
-                            this.sourceFileSystemWatcher.EnableRaisingEvents = true;
+                            try { directoryInfo.Delete(true); }
+                            finally { this.sourceFileSystemWatcher.EnableRaisingEvents = true; }
                         }
                     }
                 }
@@ -2150,8 +2156,8 @@ namespace TalvaRel.IO
                         {
                             var newFile = new FileInfo(e.FullPath.Replace(this.targetBasePath, this.sourceBasePath));
                             this.sourceFileSystemWatcher.EnableRaisingEvents = false;
-                            file.MoveTo(newFile.FullName);
-                            this.sourceFileSystemWatcher.EnableRaisingEvents = true;
+                            try { file.MoveTo(newFile.FullName); }
+                            finally { this.sourceFileSystemWatcher.EnableRaisingEvents = true; }
                         }
                     }
                     else
@@ -2161,8 +2167,8 @@ namespace TalvaRel.IO
                         {
                             var newDirectoryInfo = new DirectoryInfo(e.FullPath.Replace(this.targetBasePath, this.sourceBasePath));
                             this.sourceFileSystemWatcher.EnableRaisingEvents = false;
-                            directoryInfo.MoveTo(newDirectoryInfo.FullName);
-                            this.sourceFileSystemWatcher.EnableRaisingEvents = true;
+                            try { directoryInfo.MoveTo(newDirectoryInfo.FullName); }
+                            finally { this.sourceFileSystemWatcher.EnableRaisingEvents = true; }
                         }
                     }
                 }

@@ -29,7 +29,8 @@ namespace TalvaRel.SQLBusinessObjectCreator
             // preferences.
             Program.Preferences = new Preferences();
 
-            var filePreferences = AppData.GetDirectory(AppData.Location.User, false);
+            // The folder is made here, so the first run saves its preferences too.
+            var filePreferences = AppData.GetDirectory(AppData.Location.User, true);
             try
             {
                 if (filePreferences.Exists)

@@ -529,8 +529,9 @@ namespace TalvaRel.Windows.Forms.AutoUpdate
             //Apply Progress Icon
             IntPtr sleeve = iconBitmap.GetHicon();
             // The handle from GetHicon is not owned by the Bitmap or by Icon.FromHandle, so it is
-            // destroyed explicitly below.
-            this.notifyIcon.Icon = Icon.FromHandle(sleeve);
+            // destroyed explicitly below. The tray gets a copy that owns its own handle, since it
+            // reads the icon again whenever it is refreshed.
+            this.notifyIcon.Icon = (Icon)Icon.FromHandle(sleeve).Clone();
 
 
             //Release the graphics resources.
@@ -727,7 +728,7 @@ namespace TalvaRel.Windows.Forms.AutoUpdate
 
         private void tmrUpdatePooler_Tick(object sender, System.EventArgs e)
         {
-            this.PoolForUpdate();
+            this.CheckForUpdateAsync();
         }
         /// <summary>
         /// Re-test for update when the system tray icon is clicked.

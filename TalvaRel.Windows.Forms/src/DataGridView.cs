@@ -160,7 +160,7 @@ namespace TalvaRel.Windows.Forms
                     // The search box opens on the current cell's column, or else the sorted
                     // column, and is pre-filled with that cell's value.
                     this.quickFind.Column = this.CurrentCell != null ? this.CurrentCell.OwningColumn.HeaderText : this.SortedColumn.HeaderText;
-                    this.quickFind.Search = this.CurrentCell != null && this.CurrentCell.Value != null ? this.CurrentCell.Value.ToString() : (this.SelectedRows[0].Cells[this.SortedColumn.Index].Value == null ? string.Empty : this.SelectedRows[0].Cells[this.SortedColumn.Index].Value.ToString());
+                    this.quickFind.Search = this.CurrentCell != null ? (this.CurrentCell.Value == null ? string.Empty : this.CurrentCell.Value.ToString()) : (this.SelectedRows[0].Cells[this.SortedColumn.Index].Value == null ? string.Empty : this.SelectedRows[0].Cells[this.SortedColumn.Index].Value.ToString());
                 }
             }
             else if (this.CurrentCell != null)
@@ -475,10 +475,11 @@ namespace TalvaRel.Windows.Forms
                             case Keys.Up:
                             case Keys.Down:
                                 {
-                                    if (this.allowUserToFilterData)
+                                    if (this.allowUserToFilterData && this.CurrentCell != null)
                                     {
-                                        // This assumes CurrentCell is set. Only a header cell that
-                                        // wraps a data filter can open the filter menu.
+                                        // The current cell's column is the one filtered. Only a
+                                        // header cell that wraps a data filter can open the filter
+                                        // menu.
                                         DataGridViewDataFilterColumnHeaderCell cell = this.CurrentCell.OwningColumn.HeaderCell as DataGridViewDataFilterColumnHeaderCell;
 
                                         if (cell != null)
@@ -503,7 +504,7 @@ namespace TalvaRel.Windows.Forms
                             case Keys.C:
                                 {
                                     DataObject clipboardContent = this.GetClipboardContent();
-                                    string plainText = clipboardContent.GetText(TextDataFormat.UnicodeText);
+                                    string plainText = clipboardContent?.GetText(TextDataFormat.UnicodeText);
 
                                     if (!string.IsNullOrEmpty(plainText))
                                     {
@@ -804,8 +805,8 @@ namespace TalvaRel.Windows.Forms
             }
 
             // Menu items are matched by text, so any item captioned like Find opens the quick-find
-            // box.
-            if (menuItem.Text == this.tsmiQuickFind.Text)
+            // box. As with Ctrl+F, the search needs a current cell to start from.
+            if (menuItem.Text == this.tsmiQuickFind.Text && this.CurrentCell != null)
             {
                 this.ShowQuickFind();
             }
@@ -903,6 +904,12 @@ namespace TalvaRel.Windows.Forms
                     }
 
                     dataGridViewExporter.Export();
+                }
+                catch (Exception exception)
+                {
+                    // A failure goes to the application's thread exception handling on the UI
+                    // thread; left on this thread it would end the process.
+                    this.BeginInvoke(new MethodInvoker(() => Application.OnThreadException(exception)));
                 }
                 finally
                 {

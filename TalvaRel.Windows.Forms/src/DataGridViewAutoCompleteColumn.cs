@@ -159,7 +159,7 @@ namespace TalvaRel.Windows.Forms
 		/// </summary>
 		public void UpdateAutoCompleteCustomSource ()
 		{
-			AutoCompleteCustomSource = GetAutoCompleteCollection((DataGridView)this.DataGridView, this.DataPropertyName);			
+			AutoCompleteCustomSource = GetAutoCompleteCollection((DataGridView)this.DataGridView, this.Index);			
 		}
 		public void SetAutoCompleteCustomSource (DataTable dataTable)
 		{
@@ -212,7 +212,7 @@ namespace TalvaRel.Windows.Forms
 			DataGridViewAutoCompleteEditingControl control = this.DataGridView.EditingControl as DataGridViewAutoCompleteEditingControl;
 			DataGridViewAutoCompleteColumn owningColumn = this.OwningColumn as DataGridViewAutoCompleteColumn;
 			
-			control.MaxLength = MaxInputLength;
+			control.MaxLength = owningColumn.MaxInputLength;
 			control.AutoCompleteCustomSource = owningColumn.AutoCompleteCustomSource;
 			control.AutoCompleteSource = owningColumn.AutoCompleteSource;
 			control.AutoCompleteMode = owningColumn.AutoCompleteMode;

@@ -343,7 +343,8 @@ namespace TalvaRel.Data.Provider
 				case SqlDbType.Bit:
 					return DbType.Boolean;
 				case SqlDbType.TinyInt:
-					return (unsigned ? DbType.Byte : DbType.SByte);
+					// SQL Server's tinyint holds 0 to 255, and SqlClient has no signed byte.
+					return DbType.Byte;
 				case SqlDbType.SmallInt:
 					return (unsigned ? DbType.UInt16 : DbType.Int16);
 				case SqlDbType.Int:

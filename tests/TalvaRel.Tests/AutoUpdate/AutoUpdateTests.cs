@@ -125,6 +125,11 @@ namespace TalvaRel.Tests.AutoUpdate
                 // nothing listens on this port any more
                 using (var notifier = Notifier(form, upgradeCode, "http://127.0.0.1:1/Products/Prod Setup.msi"))
                 {
+                    // a timer tick checks on a worker, so the UI thread goes on meanwhile
+                    Call(notifier, "tmrUpdatePooler_Tick");
+                    Assert.Equal(string.Empty, Field<string>(notifier, "message"));
+                    Assert.True(Pump(() => Field<ToolTipIcon>(notifier, "messageIcon") == ToolTipIcon.Error));
+
                     notifier.Enabled = false;
                     notifier.CheckForUpdate();
                     Assert.Equal(ToolTipIcon.Error, Field<ToolTipIcon>(notifier, "messageIcon"));

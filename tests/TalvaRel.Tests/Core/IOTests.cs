@@ -90,6 +90,8 @@ namespace TalvaRel.Tests.Core
             var events = 0;
             replicater.FileSystemChanged += (s, e) => Interlocked.Increment(ref events);
             replicater.Monitor(true);
+            Thread.Sleep(500);
+            replicater.Monitor(true);
             Thread.Sleep(1000);
             Write(source, "a.txt", "three");
             Assert.True(WaitFor(() => System.IO.File.ReadAllText(changed) == "three"), "change not replicated");
@@ -97,6 +99,11 @@ namespace TalvaRel.Tests.Core
             Assert.True(WaitFor(() => !System.IO.File.Exists(System.IO.Path.Combine(source.FullName, "sub", "b.txt"))), "delete not mirrored");
             Assert.True(events > 0);
             replicater.Dispose();
+
+            // a watcher replaced by the second Monitor call is gone too
+            Write(source, "late.txt", "late");
+            Thread.Sleep(1500);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 #pragma warning restore 618
 
@@ -174,6 +181,11 @@ namespace TalvaRel.Tests.Core
                 Assert.Equal("alpha", System.IO.File.ReadAllText(a));
                 Assert.Equal(3, prompts);
             }
+
+            // a file list from several folders keeps each entry relative to the folder they share
+            var list = new FileInfo(System.IO.Path.Combine(TempDir().FullName, "list.zip"));
+            TalvaRel.IO.Compression.ZipFile.Zip(list, System.IO.Path.Combine(source.FullName, "sub", "b.txt"), System.IO.Path.Combine(source.FullName, "a.txt"));
+            Assert.Equal(new[] { "a.txt", "sub/b.txt" }, TalvaRel.IO.Compression.ZipFile.GetFiles(list).Select(f => f.FullName).OrderBy(n => n));
         }
     }
 }

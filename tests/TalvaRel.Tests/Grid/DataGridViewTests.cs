@@ -153,6 +153,36 @@ namespace TalvaRel.Tests.Grid
                 quickFind.Controls.OfType<TextBox>().Single().Focus();
                 SendKey(quickFind.Controls.OfType<TextBox>().Single(), Keys.Enter);
                 Assert.False(quickFind.Visible);
+
+                // A whole row selected and its current cell empty: the search starts out empty.
+                grid.Columns.Add("Note", "Note");
+                grid.CurrentCell = grid[3, 3];
+                grid.Rows[3].Selected = true;
+                grid.Press(Keys.Control | Keys.F);
+                Assert.Equal("Note", quickFind.Column);
+                Assert.Equal(string.Empty, quickFind.Search);
+            }
+        }
+
+        [Fact]
+        public void EmptyGrid_FilterKeyCopyAndHeaderFindNeedNoCurrentCell()
+        {
+            DataTable table = TestGrid.People();
+            table.Rows.Clear();
+
+            using (TestGrid grid = new TestGrid(table))
+            {
+                Assert.Null(grid.CurrentCell);
+                grid.AllowUserToFilterData = true;
+                grid.Press(Keys.Alt | Keys.Down);
+                grid.Press(Keys.Control | Keys.C);
+                grid.AllowUserToFilterData = false;
+
+                grid.AllowUserToHideColumns = true;
+                grid.RightClickHeader(0);
+                ContextMenuStrip menu = grid.Columns[0].HeaderCell.ContextMenuStrip;
+                UserClick(menu, menu.Items.OfType<ToolStripMenuItem>().First(i => i.Text == "Find"));
+                Assert.Empty(grid.Controls.OfType<QuickFind>());
             }
         }
 
@@ -325,6 +355,32 @@ namespace TalvaRel.Tests.Grid
                     new[] { "Name;City;Member", "Dora;Oslo;True", "Anna;Bern;False", "Carl;Oslo;Unknown", "Bert;;Unknown", "O'Brien;\"Cork; \"\"IE\"\"\";Unknown" },
                     File.ReadAllLines(file));
                 File.Delete(file);
+
+                // A file that can't be written: the failure is reported on the UI thread, and the
+                // grid is enabled again.
+                Exception reported = null;
+                System.Threading.ThreadExceptionEventHandler report = (s, e) => reported = e.Exception;
+                Application.ThreadException += report;
+                try
+                {
+                    answer = AnswerCsvOptions(Path.Combine(file + ".missing", "out.csv"), ";");
+                    grid.Export(new Grid.DataGridViewCsvExporter(grid, true));
+                    end = DateTime.Now.AddSeconds(20);
+                    while ((reported == null || !grid.Enabled) && DateTime.Now < end)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(10);
+                    }
+
+                    answer.Dispose();
+                }
+                finally
+                {
+                    Application.ThreadException -= report;
+                }
+
+                Assert.StartsWith("Data export failed.", reported?.Message);
+                Assert.True(grid.Enabled);
             }
         }
 

@@ -29,9 +29,25 @@ namespace TalvaRel.Tests.Grid
                 grid.CancelEdit();
                 grid.EndEdit();
 
-                // From the grid's own column of the same property.
+                // From the column's own cells.
                 column.UpdateAutoCompleteCustomSource();
                 Assert.Equal(new[] { "Oslo", "Bern", "", "Cork" }, column.AutoCompleteCustomSource.Cast<string>());
+
+                // The column's input limit reaches the editor.
+                column.MaxInputLength = 5;
+                grid.BeginEdit(true);
+                Assert.Equal(5, ((TextBox)grid.EditingControl).MaxLength);
+                grid.CancelEdit();
+                grid.EndEdit();
+
+                // An unbound column takes its own values, not those of an unbound column before it.
+                grid.Columns.Add(new DataGridViewTextBoxColumn { Name = "Note" });
+                DataGridViewAutoCompleteColumn tag = new DataGridViewAutoCompleteColumn { Name = "Tag" };
+                grid.Columns.Add(tag);
+                grid["Note", 0].Value = "note";
+                grid["Tag", 0].Value = "tag";
+                tag.UpdateAutoCompleteCustomSource();
+                Assert.Equal(new[] { "tag", "" }, tag.AutoCompleteCustomSource.Cast<string>());
             }
         }
 
